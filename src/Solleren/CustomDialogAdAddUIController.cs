@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GamemastarUnityLibrary;
 using UnityEngine.UI;
-using Holoville.HOTween;
 using UnityEngine.Events;
 
 namespace Solleren

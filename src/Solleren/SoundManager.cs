@@ -103,7 +103,7 @@ namespace Solleren
 			buttoneSource.Play();
 		}
 
-		public void PlayEffect(EffectType type, bool IsBlend, float pitch){
+		public void PlayEffect(EffectType type, bool IsBlend, float pitch = 1f){
 			// effecteの場合は分岐
 			if(type == EffectType.BUTTON) {
 				PlayButtonEffect ();

@@ -90,7 +90,7 @@ namespace Solleren {
 				}
 			}
 		}
-		public void OnAnimClickButtonUnEnable(UnityEngine.UI.Button targetButton, GameObject targetGameobject, UtilityManager.OnUGUIClickCallBack callback) {
+		public void OnAnimClickButtonUnEnable(UnityEngine.UI.Button targetButton, GameObject targetGameobject, UtilityManager.OnUGUIClickCallBack callback = null) {
 			
 			_itweenCheckCount ++; int LTmpItweenCheckCount = _itweenCheckCount;
 

@@ -1,0 +1,6 @@
+namespace Nex8Tracking.Internal.Serialize {
+    public interface IJsonSerializer
+    {
+        string ToJsonString();
+    }
+}
