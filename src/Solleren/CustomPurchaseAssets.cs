@@ -7,8 +7,6 @@ namespace Solleren {
 	public class CustomPurchaseAssets : IStoreAssets {
 		public const string CRYSTAL_ITEM_ID = "crystal_item_id";
 
-		public static VirtualCurrency CRYSTAL_CURRENCY = new VirtualCurrency("クリスタル", "", CRYSTAL_ITEM_ID);
-
 		public static VirtualCurrencyPack CRYSTAL_10_PACK = new VirtualCurrencyPack(
 			"クリスタル10個", "", "crystal_10", 10, CRYSTAL_ITEM_ID, new PurchaseWithMarket("crystal_10", 120));
 
@@ -20,10 +18,6 @@ namespace Solleren {
 
 		public static VirtualCurrencyPack CRYSTAL_130_PACK = new VirtualCurrencyPack(
 			"クリスタル130個", "", "crystal_130", 130, CRYSTAL_ITEM_ID, new PurchaseWithMarket("crystal_130", 1200)) { IsLast = true };
-
-		public VirtualCurrency[] GetCurrencies() {
-			return new VirtualCurrency[] { CRYSTAL_CURRENCY };
-		}
 
 		public VirtualCurrencyPack[] GetCurrencyPacks() {
 			return new VirtualCurrencyPack[] { CRYSTAL_10_PACK, CRYSTAL_60_PACK, CRYSTAL_130_PACK };

@@ -14,9 +14,9 @@ namespace Solleren {
 		/// </summary>
 		public static float[] _CharacterFakeScale = new float[] { 0.8f, 1.0f, 1.2f };
 		/// <summary>
-		/// PlayerClass.Speedで引く走る速さ
+		/// PlayerClass.Speedで引く走る速さの倍率
 		/// </summary>
-		public static float[] _CharacterSpeed = new float[] { 8f, 10f, 12f };
+		public static float[] _CharacterSpeed = new float[] { 0.8f, 1.0f, 1.2f };
 
 		/// <summary>
 		/// ステージ位置からの待機位置と向き
