@@ -82,6 +82,7 @@ namespace UnityEngine
                 return componentType.IsInstanceOfType(transform) ? transform : throw new NotSupportedException("Create the GameObject with typeof(RectTransform) instead.");
             }
             Component component = Attach((Component)Activator.CreateInstance(componentType, true));
+            Cloner.SetSerializedDefaults(component);
             Engine.Refresh(component);
             return component;
         }

@@ -250,6 +250,18 @@ namespace UnityEngine
             return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsAbstract && t.Assembly != typeof(object).Assembly;
         }
 
+        // As Unity's serializer does for a new component: a serialized array or list is never null.
+        internal static void SetSerializedDefaults(object target)
+        {
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                if (f.GetValue(target) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
+                {
+                    f.SetValue(target, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+                }
+            }
+        }
+
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)
         {
             foreach (FieldInfo f in Fields(from.GetType()))
