@@ -118,6 +118,7 @@ namespace UnityEngine
         private AnimationClip current;
         private float position;
         private bool playing;
+        private int plays;
 
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
         public float speed { get => m_Speed; set => m_Speed = value; }
@@ -137,6 +138,7 @@ namespace UnityEngine
             current = clip;
             position = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * clip.length;
             playing = true;
+            plays++;
         }
 
         public void SetBool(string name, bool value) => parameters[name] = value;
@@ -149,7 +151,15 @@ namespace UnityEngine
         {
             if (playing && current != null)
             {
-                playing = current.Advance(ref position, dt * m_Speed, gameObject);
+                // An event that plays a state starts it afresh: the ended clip does not stop it.
+                int played = plays;
+                float time = position;
+                bool goesOn = current.Advance(ref time, dt * m_Speed, gameObject);
+                if (played == plays)
+                {
+                    position = time;
+                    playing = goesOn;
+                }
             }
         }
     }
