@@ -7,6 +7,7 @@ namespace Solleren {
 	/// </summary>
 	public class GameManager : MonoBehaviour {
 		private static GameManager _instance;
+		private static readonly DateTime startDateTime = DateTime.Now;
 		private HomeGameUIController _homeGameUIController;
 		private CustomDialogAdAddUIController _customDialogAdAddUIController;
 
@@ -102,10 +103,10 @@ namespace Solleren {
 		}
 
 		/// <summary>
-		/// 現在時刻（時刻サーバーには届かないので端末の時刻）
+		/// 現在時刻（時刻サーバーには届かないので、起動時の端末の時刻に起動からの経過時間を足す）
 		/// </summary>
 		public DateTime GetNistDateTime() {
-			return DateTime.Now;
+			return startDateTime.AddSeconds(Time.realtimeSinceStartup);
 		}
 	}
 }

@@ -14,6 +14,7 @@ namespace UnityEngine
         public static float deltaTime => Engine.deltaTime;
         public static float unscaledDeltaTime => Engine.frameCount > 0 ? Host.FrameTime : 0f;
         public static float time => (float)Engine.time;
+        public static float realtimeSinceStartup => (float)Engine.unscaledTime;
         public static int frameCount => Engine.frameCount;
 
         public static float timeScale
