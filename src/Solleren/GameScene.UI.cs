@@ -106,7 +106,7 @@ namespace Solleren {
 					}
 				}
 			}
-			Fill(Set(dialog.AddComponent<CustomDialogAdAddUIController>(), "ContentParentGameObj", content, "BkgShadowImage", shadow));
+			Set(dialog.AddComponent<CustomDialogAdAddUIController>(), "ContentParentGameObj", content, "BkgShadowImage", shadow);
 		}
 
 		private static void CreateMappingCanvas() {
