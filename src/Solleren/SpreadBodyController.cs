@@ -33,7 +33,7 @@ namespace Solleren
 				transform.Translate (ForwardVector * Time.deltaTime * ForwardSpeed);
 
 				if (movedTime > 6.0f) {
-					OnInvisible ();
+					base.gameObject.SetActive (false);
 				}
 				movedTime += Time.deltaTime;
 
