@@ -309,7 +309,8 @@ namespace Solleren
                 if (GameManager.Instance.ActiveEventType == GameEventType.HOME_GAME)
                 {
                     //予約したタイミングから一定時間経過したら、カメラを視点へ戻す
-                    if (MOVE_DEF_CHECK_TIME <= moveDefCheckElapsedTime)
+                    // While the pad is held the timer keeps counting; the release reserves again.
+                    if (MOVE_DEF_CHECK_TIME <= moveDefCheckElapsedTime && !PunikonManager.Instance.IsDown)
                     {
                         // The loop ends after this call. MoveDefTween itself resets the cache,
                         // flag and counter.
