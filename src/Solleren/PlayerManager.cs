@@ -74,6 +74,8 @@ namespace Solleren {
 			RemovePlayerChildren();
 			PlayerLaunchAbleCount = GameStatusClass.LaunchMaxCount;
 			ActivePlayerController = CreatePlayer();
+			// 会話などで動いたカメラをホームの位置へ戻す
+			CameraManager.Instance.InitHomeGameCameraPosition();
 		}
 
 		/// <summary>
