@@ -17,7 +17,7 @@ namespace Tests.Game
         [Fact]
         public void Job13_DialogsOpenFadeInAndLeadHome()
         {
-            string output = GameHost.Run(Home.Replace("wait 13.5\n", "wait 13.5\nlook " + Contents + "PunikonHowTo\n") + "look " + Hud + "FeverButton\n" +
+            string output = GameHost.Run(Home.Script.Replace("wait 13.5\n", "wait 13.5\nlook " + Contents + "PunikonHowTo\n") + "look " + Hud + "FeverButton\n" +
                 "tap " + Hud + "FeverButton\nwait 1.2\nlook " + Contents + "FeverEmpty\nwait 3.5\nlook " + Contents + "FeverEmpty/FeverEmpty4\n" +
                 "tap " + Contents + "FeverEmpty/FeverEmpty4\nwait 1\nlook " + Hud + "FeverButton\nlook " + Contents + "\n");
             // Punikon how-to (first home), then home.
@@ -43,7 +43,7 @@ namespace Tests.Game
         {
             var scene = new Scene(true);
             scene.Start();
-            scene.Play(Home);
+            scene.Play(Home.Script);
             object canvas = scene.Call("Solleren.CanvasManager", "Instance");
             MethodInfo instantiate = scene.Type("UnityEngine.Object").GetMethods().First(m => m.Name == "Instantiate" && !m.IsGenericMethod && m.GetParameters().Length == 1);
             object result = instantiate.Invoke(null, new[] { scene.Call(canvas, "ClearResultUI") });
@@ -88,7 +88,7 @@ namespace Tests.Game
         {
             var scene = new Scene();
             scene.Start();
-            scene.Play(Home);
+            scene.Play(Home.Script);
             scene.Call("Solleren.GameStatusClass", "FeverValue", 310f);
             scene.Play("tap " + Hud + "FeverButton\nwait 0.3");
             object dialog = scene.Call(Manager(scene), "CustomDialogAdAddUIController");

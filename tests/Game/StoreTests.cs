@@ -11,12 +11,7 @@ namespace Tests.Game
     [Collection("Scene")]
     public class StoreTests
     {
-        // From the first start to the home screen (tutorial talk, player select, target intro, Punikon how-to).
-        internal const string Home = "wait 5\ntap CanvasManager/MiddleLevel/TalkUI/NextButton\nwait 5\n" +
-            "tap CanvasManager/MiddleLevel/TalkUI/NextButton\nwait 6\ntap CanvasManager/MiddleLevel/TalkUI/NextButton\n" +
-            "wait 3\ntap CanvasManager/MiddleLevel/SelectPlayerUI/Panel/SelectButton\nwait 13.5\n" +
-            "tap CanvasManager/TopLevel/CustomDialogAdAddUI/ContentParent/Contents/PunikonHowTo/PunikonHowTo3\nwait 3\n";
-        internal const string Store = Home + "tap CanvasManager/BottomLevel/HomeGameUI/HUD/StoreButton\nwait 1\n";
+        internal const string Store = Home.Script + "tap CanvasManager/BottomLevel/HomeGameUI/HUD/StoreButton\nwait 1\n";
         const string S = "CanvasManager/MiddleLevel/StoreUI/";
         const string P = "CanvasManager/MiddleTopLevel/PurchaseUI/";
         const string Info = "CanvasManager/TopLevel/CustomDialogGachaInfoUI/";
@@ -116,12 +111,12 @@ namespace Tests.Game
         {
             var scene = new Scene();
             scene.Start();
-            scene.Play(Home);
+            scene.Play(Home.Script);
             scene.Call("Solleren.GameStatusClass", "CoinCount", 123456f);
             scene.Call("Solleren.GameStatusClass", "AttackLevel", 4);
             scene.Call("Solleren.GameStatusClass", "LaunchLevel", 2);
             scene.Call("Soomla.Store.StoreInventory", "GiveItem", "crystal_item_id", 10);
-            string[] before = scene.Play(Store.Substring(Home.Length) + "look " + S).Split('\n');
+            string[] before = scene.Play(Store.Substring(Home.Script.Length) + "look " + S).Split('\n');
             // Level 4 shows and charges the price of key "5".
             Assert.Equal("12万3千", Text(before, S + "HeaderCoinCountText"));
             Assert.Equal("8 → 12", Text(before, S + "AttackPowerValueByCoinText"));
@@ -193,12 +188,12 @@ namespace Tests.Game
         {
             var scene = new Scene();
             scene.Start();
-            scene.Play(Home);
+            scene.Play(Home.Script);
             object players = scene.Call(scene.Call("Solleren.PlayerManager", "Instance"), "PlayerDictionary");
             scene.Call(scene.Call(players, "get_Item", "p02"), "IsHave", true);
             scene.Call(scene.Call(players, "get_Item", "p03"), "IsHave", true);
             scene.Call("Soomla.Store.StoreInventory", "GiveItem", "crystal_item_id", 10);
-            scene.Play(Store.Substring(Home.Length) + "tap " + S + "GachaByCrystalButton\nwait 14");
+            scene.Play(Store.Substring(Home.Script.Length) + "tap " + S + "GachaByCrystalButton\nwait 14");
             object star = scene.Call(scene.Call("Solleren.UtilityManager", "Instance"), "GetParticleSystem4Type", scene.Enum("Solleren.ParticleType", "KIRA2_STAR"));
             // The last gacha character has four stars: its sparkle plays until the dialog's fade back to the store.
             Assert.True((bool)scene.Call(star, "isPlaying"));
