@@ -228,9 +228,8 @@ namespace Solleren {
 
 		private static GameObject SelectStoryUI() {
 			GameObject story = Node("SelectStoryUI", prefabs);
-			SelectStoryUIController controller = story.AddComponent<SelectStoryUIController>();
-			Fill(controller);
-			Set(controller, "DrowText", Get(controller, "TitleText"));
+			Text title = Add<Text>(story.transform, "TitleText");
+			SelectStoryUIController controller = Set(story.AddComponent<SelectStoryUIController>(), "TitleText", title, "DrowText", title);
 			return ScreenPrefab(controller, null, "SelectMotokareButton:OnClickSelectMotokare", "SelectOwnButtom:OnClickSelectOwn");
 		}
 
