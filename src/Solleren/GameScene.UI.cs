@@ -68,6 +68,8 @@ namespace Solleren {
 			GameObject footer = Node("FooterLaunchGameObject", hud);
 			ScreenPrefab(Set(home.AddComponent<HomeGameUIController>(), "FooterLaunchGameObject", footer, "LaunchCountText", Add<Text>(footer.transform, "LaunchCountText")), hud,
 				"NextStageButton:OnClickNextStage", "StoreButton:OnClickStore", "MissionButton:OnClickMission", "BookButton:OnClickBook", "FeverButton:OnClickFever");
+			// 広告枠（広告の代わりに空のテキスト）
+			Add<Text>(((GameObject)Get(home.GetComponent<HomeGameUIController>(), "AdSpaceGameObject")).transform, "AdText");
 		}
 
 		/// <summary>
