@@ -5,12 +5,8 @@ namespace Solleren
     public class OpponentController : MonoBehaviour
     {
 
-        /// <summary>
-        /// Static, so every OpponentController shares one pose; the last instance whose Awake runs
-        /// decides it.
-        /// </summary>
-        private static Vector3 originalPosition;
-        private static Quaternion originalRotation;
+        private Vector3 originalPosition;
+        private Quaternion originalRotation;
 
         // Use this for initialization
         void Awake()
