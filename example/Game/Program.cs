@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,7 +10,7 @@ namespace Game
 {
     /// <summary>
     /// The host: calls the stand-in's start, runs frames and plays one command a line from standard input
-    /// (tap PATH, down/drag/up X Y on the Punikon pad, swipe DX DY, wait SECONDS, answer yes|no, pause, resume,
+    /// (tap PATH [N], down/drag/up X Y on the Punikon pad, swipe DX DY, wait SECONDS, answer yes|no, pause, resume,
     /// look [PATH]). look prints what the screen would show, as text.
     /// </summary>
     public static class Program
@@ -41,7 +43,7 @@ namespace Game
                 string argument = words.Length > 1 ? words[1] : null;
                 switch (words[0])
                 {
-                    case "tap": Tap(argument); break;
+                    case "tap": Tap(argument, words.Length > 2 ? int.Parse(words[2]) : 1); break;
                     case "down": Host.PointerDown(GameObject.Find(PAD), Point(words)); break;
                     case "drag": Host.Drag(GameObject.Find(PAD), Point(words)); break;
                     case "up": Host.PointerUp(GameObject.Find(PAD), Point(words)); break;
@@ -56,9 +58,9 @@ namespace Game
             }
         }
 
-        private static void Tap(string path)
+        private static void Tap(string path, int n)
         {
-            GameObject target = GameObject.Find(path);
+            GameObject target = n == 1 ? GameObject.Find(path) : Find(path, n);
             Button button = target == null ? null : target.GetComponent<Button>();
             if (button == null)
             {
@@ -68,10 +70,28 @@ namespace Game
             {
                 Console.WriteLine("refused: " + path + " is not interactable");
             }
+            else if (button.transform.lossyScale.x == 0f || button.transform.lossyScale.y == 0f)
+            {
+                Console.WriteLine("refused: " + path + " is scaled to zero");
+            }
             else
             {
                 button.onClick.Invoke();
             }
+        }
+
+        /// <summary>
+        /// The n-th (from 1) of the objects that the path names, where same-named nodes stand side by side (clones).
+        /// </summary>
+        private static GameObject Find(string path, int n)
+        {
+            string[] names = path.Split('/');
+            IEnumerable<Transform> found = new[] { GameObject.Find(names[0]).transform };
+            foreach (string name in names.Skip(1))
+            {
+                found = found.SelectMany(node => node.Cast<Transform>()).Where(child => child.name == name && child.gameObject.activeInHierarchy);
+            }
+            return found.Skip(n - 1).FirstOrDefault()?.gameObject;
         }
 
         private static void Look(string path)

@@ -286,6 +286,8 @@ namespace Solleren
 			m_text2				= m_contentTransform.GetChild(1).GetComponent<Text>();
 			m_text3				= m_contentTransform.GetChild(2).GetComponent<Text>();
 			m_button1			= m_contentTransform.GetChild(3).GetComponent<Button>();
+			// 前に開いた時のカウントダウンを止める
+			iTween.Stop(m_text1.gameObject, false);
 
 
 			// FeverValue is treated as filling toward 400. Example: FeverValue 310 leaves 90

@@ -29,6 +29,7 @@ namespace Solleren{
         private static char[] currentTextCharArr = new char[0];
 
         private static bool _isDrowTextUpdate = false;
+        private static bool isLineBreakWaiting = false;
         private static string drowTextString;
 
         private static int lineBreakWaitCount = 0;
@@ -91,7 +92,7 @@ namespace Solleren{
 
         protected void DrowTextUpdate()
         {
-            if (!IsDrowTextUpdate) return;
+            if (!IsDrowTextUpdate || isLineBreakWaiting) return;
 
             int lineBreakCount = 0;
 
@@ -147,14 +148,14 @@ namespace Solleren{
         }
 
         /// <summary>
-        /// Halts the reveal for the set wait by clearing the update flag, then resumes; time spent
-        /// paused is not added to the elapsed time.
+        /// Halts the reveal for the set wait, then resumes; the text still counts as running, and
+        /// time spent paused is not added to the elapsed time.
         /// </summary>
         private IEnumerator WaitLineBreak()
         {
-            IsDrowTextUpdate = false;
+            isLineBreakWaiting = true;
             yield return new WaitForSeconds(LineBreakWaitTime);
-            IsDrowTextUpdate = true;
+            isLineBreakWaiting = false;
         }
 
         protected abstract void OnDrowTextComplete();

@@ -65,6 +65,7 @@ namespace Solleren
 				TargetManager.Instance.RespawnToTime = 1f;
 
 				GameManager.Instance.StartEvent(GameEventType.HOME_GAME);
+				PlayerManager.Instance.ActivePlayerController.SetWeapon(WeaponHandType.RIGHT);
 				playerAnim.cullingMode = AnimatorCullingMode.CullUpdateTransforms;
 				Destroy(gameObject);
 			}

@@ -25,10 +25,12 @@ namespace Solleren {
 				right[i] = Respawn("RespawnRight" + i, respawnParent, new Vector3(RESPAWN_X, 0f, LANES[i]), 270f);
 				left[i] = Respawn("RespawnLeft" + i, respawnParent, new Vector3(-RESPAWN_X, 0f, LANES[i]), 90f);
 			}
-			// レーンの両端、走る先、真横に走った先で消える
+			// レーンの両端、走る先、斜めと真横に走った先で消える（どの向きに走っても届く）
 			DestroyArea(respawnParent, new Vector3(26f, 0f, 2f), 6f);
 			DestroyArea(respawnParent, new Vector3(-26f, 0f, 2f), 6f);
 			DestroyArea(respawnParent, new Vector3(0f, 0f, 26f), 10f);
+			DestroyArea(respawnParent, new Vector3(23f, 0f, 23f), 13f);
+			DestroyArea(respawnParent, new Vector3(-23f, 0f, 23f), 13f);
 			DestroyArea(respawnParent, new Vector3(24f, 0f, -10f), 8f);
 			DestroyArea(respawnParent, new Vector3(-24f, 0f, -10f), 8f);
 			Set(target.AddComponent<TargetManager>(),

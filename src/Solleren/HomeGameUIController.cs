@@ -98,10 +98,10 @@ namespace Solleren {
 		}
 
 		/// <summary>
-		/// ソウルボールが届いた。ステージのソウルポイントに達したら次のステージへのボタンを出す
+		/// ソウルボールが届いた（ステージのソウルポイントまで）。達したら次のステージへのボタンを出す
 		/// </summary>
 		public void iTweenCallbackSoulAttackBall() {
-			soulPoint += GameStatusClass.AttackPower;
+			soulPoint = Mathf.Min(soulPoint + GameStatusClass.AttackPower, GameStatusClass.Stage.SoulPoint);
 			GamePieceManager.Instance.Opponent.GetComponent<Animator>().Play("SoulDamage", 0, 0f);
 			RefreshSoulPointText();
 

@@ -65,10 +65,21 @@ namespace Solleren {
 			get { return PlayerDictionary[GameStatusClass.PlayerTag]; }
 		}
 
+		private PlayerController activePlayerController;
+
 		/// <summary>
-		/// 発射を待っているプレイヤー
+		/// 発射を待っているプレイヤー。図鑑でキャラクターが替わっていれば、替えたキャラクターを出し直す
 		/// </summary>
-		public PlayerController ActivePlayerController { get; private set; }
+		public PlayerController ActivePlayerController {
+			get {
+				if (activePlayerController != null && activePlayerController.name != PlayerName) {
+					Destroy(activePlayerController.gameObject);
+					activePlayerController = CreatePlayer();
+				}
+				return activePlayerController;
+			}
+			private set { activePlayerController = value; }
+		}
 
 		public void InitPlayer() {
 			RemovePlayerChildren();
@@ -80,18 +91,22 @@ namespace Solleren {
 
 		/// <summary>
 		/// 待機中のプレイヤーを走らせ、次のプレイヤーを待機位置に出す。
-		/// 攻撃を終えて非表示になった同じキャラクターを使い回し、いなければ生成する
+		/// 攻撃を終えて非表示になった同じキャラクターを使い回し、いなければ生成する。フィーバー中は両手に武器を持つ
 		/// </summary>
 		public void GoLaunchPlayer() {
 			ActivePlayerController.IsLaunch = true;
+			ActivePlayerController = ReusePlayer() ?? CreatePlayer();
+			ActivePlayerController.SetWeapon(GameManager.Instance.ActiveEventType == GameEventType.FEVER ? WeaponHandType.BOTH : WeaponHandType.RIGHT);
+		}
+
+		private PlayerController ReusePlayer() {
 			foreach (Transform child in PlayerParent) {
 				if (child.name == PlayerName && !child.gameObject.activeSelf) {
 					child.gameObject.SetActive(true);
-					ActivePlayerController = child.GetComponent<PlayerController>();
-					return;
+					return child.GetComponent<PlayerController>();
 				}
 			}
-			ActivePlayerController = CreatePlayer();
+			return null;
 		}
 
 		public void SetPlayerLunchRotate(float LRotate) {

@@ -8,6 +8,10 @@ namespace Solleren {
 
 		void Update() {
 			GameEventType eventType = GameManager.Instance.ActiveEventType;
+			// ホームの上に開いたダイアログの間も歩き続け、DestroyAreaで消える
+			if (eventType.ToString().StartsWith("CUSTOM_DIALOG_")) {
+				eventType = GameManager.Instance.PreEventType;
+			}
 			if (eventType == GameEventType.HOME_GAME || eventType == GameEventType.FEVER) {
 				float speed = TargetManager._TargetSpeed[eventType == GameEventType.FEVER ? 1 : 0];
 				transform.Translate(Vector3.forward * Time.deltaTime * speed);

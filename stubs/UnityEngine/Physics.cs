@@ -83,15 +83,16 @@ namespace UnityEngine
             touching = now;
             foreach (var (a, b, key) in entered)
             {
-                if (Live(a) && Live(b))
+                // Both of a pair that entered hear of it while the receiver is still there.
+                if (Live(a))
                 {
                     Send(a.gameObject, b);
                 }
-                if (Live(a) && Live(b))
+                if (Live(b))
                 {
                     Send(b.gameObject, a);
                 }
-                else
+                if (!Live(a) || !Live(b))
                 {
                     touching.Remove(key);
                 }
