@@ -21,8 +21,6 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) => Dispatch(methodName, args);
         public T Call<T>(string methodName, params object[] args) => Convert<T>(Dispatch(methodName, args));
-        public void CallStatic(string methodName, params object[] args) => Dispatch(methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) => Convert<T>(Dispatch(methodName, args));
 
         public T GetStatic<T>(string fieldName)
         {

@@ -142,9 +142,6 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetTime(double time) => position = (float)time;
 
         void IAnimated.Advance(float dt)
@@ -265,7 +262,6 @@ namespace UnityEngine
             }
         }
 
-        public bool IsPlaying(string name) => this[name]?.enabled ?? false;
         public bool isPlaying => States.Any(s => s.enabled);
 
         void IAnimated.Advance(float dt)

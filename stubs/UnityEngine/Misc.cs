@@ -12,7 +12,6 @@ namespace UnityEngine
     public sealed class Time
     {
         public static float deltaTime => Engine.deltaTime;
-        public static float unscaledDeltaTime => Engine.frameCount > 0 ? Host.FrameTime : 0f;
         public static float time => (float)Engine.time;
         public static float realtimeSinceStartup => (float)Engine.unscaledTime;
         public static int frameCount => Engine.frameCount;
@@ -42,7 +41,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
@@ -58,13 +56,11 @@ namespace UnityEngine
             internal set => current = value;
         }
 
-        public static int touchCount => current.Length;
     }
 
     public sealed class Debug
     {
         public static void Log(object message) => Write(message);
-        public static void LogWarning(object message) => Write(message);
         public static void LogError(object message) => Write(message);
 
         private static void Write(object message)
@@ -82,12 +78,8 @@ namespace UnityEngine
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => values[key] = value;
-        public static int GetInt(string key) => values.TryGetValue(key, out object v) && v is int i ? i : 0;
-        public static void SetInt(string key, int value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
     public enum SystemLanguage

@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(c => ReferenceEquals(c.engineOwner, this) && ReferenceEquals(c.routine, routine));
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(c => ReferenceEquals(c, routine));
-        public void StopAllCoroutines() => Coroutines.Stop(c => ReferenceEquals(c.engineOwner, this));
     }
 
     public class YieldInstruction

@@ -11,7 +11,6 @@ namespace UnityEngine
         [SerializeField] private bool m_IsTrigger;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
 
         internal virtual Vector3 LocalCenter => Vector3.zero;
         internal virtual float LocalRadius => 0f;

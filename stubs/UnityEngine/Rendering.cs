@@ -55,13 +55,11 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => textures.TryGetValue("_MainTex", out Texture t) ? t : null; set => textures["_MainTex"] = value; }
 
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default;
         public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
         public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
-        public void SetFloat(string name, float value) => floats[name] = value;
 
         internal override Object CopyAsset() => new Material(this) { name = name + "(Clone)" };
     }
@@ -93,7 +91,6 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) => m_Pixels[y * width + x] = color;
-        public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 
         // Nothing is rendered here, so the frame buffer read is black.
         public void ReadPixels(Rect source, int destX, int destY)
@@ -221,8 +218,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         [SerializeField] private float m_FieldOfView = 60f;
-
-        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
 
         public static Camera main => Engine.AllComponents.OfType<Camera>().FirstOrDefault(c => !c.engineDestroyed && c.isActiveAndEnabled && c.CompareTag("MainCamera"));
 

@@ -143,7 +143,6 @@ namespace UnityEngine
         private List<Transform> Siblings => parentTransform != null ? parentTransform.children : gameObject.registered ? Engine.Roots : null;
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
 
         public void SetSiblingIndex(int index)
@@ -202,14 +201,10 @@ namespace UnityEngine
         [SerializeField] private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         [SerializeField] private Vector2 m_OffsetMin = new Vector2(-50f, -50f);
         [SerializeField] private Vector2 m_OffsetMax = new Vector2(50f, 50f);
-        [SerializeField] private Vector2 m_SizeDelta = new Vector2(100f, 100f);
-        [SerializeField] private Vector2 m_AnchoredPosition;
 
         public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
         public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
         public Vector2 offsetMin { get => m_OffsetMin; set => m_OffsetMin = value; }
         public Vector2 offsetMax { get => m_OffsetMax; set => m_OffsetMax = value; }
-        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Vector2 anchoredPosition { get => m_AnchoredPosition; set => m_AnchoredPosition = value; }
     }
 }

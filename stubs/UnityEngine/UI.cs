@@ -36,10 +36,8 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
     public class Selectable : MonoBehaviour
@@ -131,7 +129,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => runtimeCalls.Add(call);
-        public void RemoveListener(UnityAction call) => runtimeCalls.Remove(call);
 
         // Stand-in only: a listener as the scene file would hold it (kept by Instantiate, remapped into the copy).
         public void AddPersistentListener(UnityAction call) => AddPersistent(call, null, null);
@@ -152,7 +149,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => runtimeCalls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => runtimeCalls.Remove(call);
 
         public void Invoke(T0 arg0)
         {
