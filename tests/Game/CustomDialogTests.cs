@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using Xunit;
+using static Tests.Game.GameHost;
 using static Tests.Game.StoreTests;
 
 namespace Tests.Game
@@ -11,27 +12,24 @@ namespace Tests.Game
     [Collection("Scene")]
     public class CustomDialogTests
     {
-        const string Contents = "CanvasManager/TopLevel/CustomDialogAdAddUI/ContentParent/Contents/";
-        const string Hud = "CanvasManager/BottomLevel/HomeGameUI/HUD/";
-
         [Fact]
         public void Job13_DialogsOpenFadeInAndLeadHome()
         {
-            string output = GameHost.Run(Home.Script.Replace("wait 13.5\n", "wait 13.5\nlook " + Contents + "PunikonHowTo\n") + "look " + Hud + "FeverButton\n" +
-                "tap " + Hud + "FeverButton\nwait 1.2\nlook " + Contents + "FeverEmpty\nwait 3.5\nlook " + Contents + "FeverEmpty/FeverEmpty4\n" +
-                "tap " + Contents + "FeverEmpty/FeverEmpty4\nwait 1\nlook " + Hud + "FeverButton\nlook " + Contents + "\n");
+            string output = GameHost.Run(Home.Script.Replace("wait 13.5\n", "wait 13.5\nlook " + Dialog + "PunikonHowTo\n") + "look " + Hud + "FeverButton\n" +
+                "tap " + Hud + "FeverButton\nwait 1.2\nlook " + Dialog + "FeverEmpty\nwait 3.5\nlook " + Dialog + "FeverEmpty/FeverEmpty4\n" +
+                "tap " + Dialog + "FeverEmpty/FeverEmpty4\nwait 1\nlook " + Hud + "FeverButton\nlook " + Dialog + "\n");
             // Punikon how-to (first home), then home.
-            Assert.Equal("キャラクターを『ひっぱって』発射！\\n相手にぶつけて攻撃しよう！", Text(After(output, "look " + Contents + "PunikonHowTo"), Contents + "PunikonHowTo/PunikonHowTo2"));
+            Assert.Equal("キャラクターを『ひっぱって』発射！\\n相手にぶつけて攻撃しよう！", Text(After(output, "look " + Dialog + "PunikonHowTo"), Dialog + "PunikonHowTo/PunikonHowTo2"));
             Assert.Equal("button " + Hud + "FeverButton", After(output, "look " + Hud + "FeverButton", true)[0]);
             // Fever empty at an empty gauge: 400 points of 6.75 s (45 minutes) or 400 combos, counting down.
-            string[] fever = After(output, "look " + Contents + "FeverEmpty");
-            Assert.Equal("【フィーバー】\\n\\n満タンになる条件", Text(fever, Contents + "FeverEmpty/FeverEmpty1"));
-            Assert.Matches("^残り『 45:0[0-3] 』分$", Text(fever, Contents + "FeverEmpty/FeverEmpty2"));
-            Assert.Equal("( Comboでも回復するよ!! 残り『 400 』回 )", Text(fever, Contents + "FeverEmpty/FeverEmpty3"));
-            Assert.Equal("button " + Contents + "FeverEmpty/FeverEmpty4 (not interactable)", fever.Single(l => l.StartsWith("button")));
-            Assert.Equal("button " + Contents + "FeverEmpty/FeverEmpty4", After(output, "look " + Contents + "FeverEmpty/FeverEmpty4")[0]);
+            string[] fever = After(output, "look " + Dialog + "FeverEmpty\n");
+            Assert.Equal("【フィーバー】\\n\\n満タンになる条件", Text(fever, Dialog + "FeverEmpty/FeverEmpty1"));
+            Assert.Matches("^残り『 45:0[0-3] 』分$", Text(fever, Dialog + "FeverEmpty/FeverEmpty2"));
+            Assert.Equal("( Comboでも回復するよ!! 残り『 400 』回 )", Text(fever, Dialog + "FeverEmpty/FeverEmpty3"));
+            Assert.Equal("button " + Dialog + "FeverEmpty/FeverEmpty4 (not interactable)", fever.Single(l => l.StartsWith("button")));
+            Assert.Equal("button " + Dialog + "FeverEmpty/FeverEmpty4", After(output, "look " + Dialog + "FeverEmpty/FeverEmpty4")[0]);
             Assert.Equal("button " + Hud + "FeverButton", After(output, "look " + Hud + "FeverButton")[0]);
-            Assert.DoesNotContain(After(output, "look " + Contents), l => l.Contains(Contents));
+            Assert.DoesNotContain(After(output, "look " + Dialog), l => l.Contains(Dialog));
         }
 
         static object Manager(Scene scene) => scene.Call("Solleren.GameManager", "Instance");
@@ -59,7 +57,7 @@ namespace Tests.Game
         [Fact]
         public void ReviewCountsOnlyAReturnAfterFifteenSeconds()
         {
-            const string Yes = "tap " + Contents + "Review/Review6\nwait 1\npause\n";
+            const string Yes = "tap " + Dialog + "Review/Review6\nwait 1\npause\n";
             Scene scene = Review();
             // A pause that did not start at yes is not a review.
             Assert.DoesNotContain("Dialog", scene.Play("wait 5.5\npause\nwait 20\nresume"));
@@ -76,7 +74,7 @@ namespace Tests.Game
             Assert.Equal(2, scene.Call("Solleren.GameStatusClass", "StageNumber"));
 
             scene = Review();
-            scene.Play("wait 5.5\ntap " + Contents + "Review/Review5\nwait 1");
+            scene.Play("wait 5.5\ntap " + Dialog + "Review/Review5\nwait 1");
             Assert.False(ReviewCleared(scene));
             Assert.Equal("STAGE_TALK", Event(scene));
             Assert.Equal(100f, scene.Call("Solleren.GameStatusClass", "CoinCount"));
@@ -96,14 +94,14 @@ namespace Tests.Game
             Assert.Equal("残り『 10 』分", scene.Call(scene.Call(dialog, "m_text2"), "text"));
             Assert.Equal("( Comboでも回復するよ!! 残り『 90 』回 )", scene.Call(scene.Call(dialog, "m_text3"), "text"));
             // The countdown: 607.5 s plus the 3 s of the fade-in, and the combos for what is left.
-            string[] countdown = scene.Play("wait 1\nlook " + Contents + "FeverEmpty").Split('\n');
-            Assert.Matches("^残り『 10:(09|10) 』分$", Text(countdown, Contents + "FeverEmpty/FeverEmpty2"));
-            Assert.Equal("( Comboでも回復するよ!! 残り『 90 』回 )", Text(countdown, Contents + "FeverEmpty/FeverEmpty3"));
-            countdown = scene.Play("wait 60\nlook " + Contents + "FeverEmpty").Split('\n');
-            Assert.Matches("^残り『 09:(09|10) 』分$", Text(countdown, Contents + "FeverEmpty/FeverEmpty2"));
-            Assert.Equal("( Comboでも回復するよ!! 残り『 81 』回 )", Text(countdown, Contents + "FeverEmpty/FeverEmpty3"));
+            string[] countdown = scene.Play("wait 1\nlook " + Dialog + "FeverEmpty").Split('\n');
+            Assert.Matches("^残り『 10:(09|10) 』分$", Text(countdown, Dialog + "FeverEmpty/FeverEmpty2"));
+            Assert.Equal("( Comboでも回復するよ!! 残り『 90 』回 )", Text(countdown, Dialog + "FeverEmpty/FeverEmpty3"));
+            countdown = scene.Play("wait 60\nlook " + Dialog + "FeverEmpty").Split('\n');
+            Assert.Matches("^残り『 09:(09|10) 』分$", Text(countdown, Dialog + "FeverEmpty/FeverEmpty2"));
+            Assert.Equal("( Comboでも回復するよ!! 残り『 81 』回 )", Text(countdown, Dialog + "FeverEmpty/FeverEmpty3"));
             // A nearly full gauge: the countdown ends at home before the button is even usable.
-            scene.Play("tap " + Contents + "FeverEmpty/FeverEmpty4\nwait 1");
+            scene.Play("tap " + Dialog + "FeverEmpty/FeverEmpty4\nwait 1");
             scene.Call("Solleren.GameStatusClass", "FeverValue", 399.6f);
             scene.Play("tap " + Hud + "FeverButton\nwait 4.2");
             Assert.Equal("HOME_GAME", Event(scene));

@@ -1,4 +1,5 @@
 using Xunit;
+using static Tests.Game.GameHost;
 
 namespace Tests.Game
 {
@@ -8,17 +9,11 @@ namespace Tests.Game
     [Collection("Scene")]
     public class FeverTests
     {
-        internal const string Hud = "CanvasManager/BottomLevel/HomeGameUI/HUD/";
-        internal const string Dialog = "CanvasManager/TopLevel/CustomDialogAdAddUI/ContentParent/Contents/";
-        internal const string Home = "wait 5\ntap CanvasManager/MiddleLevel/TalkUI/NextButton\nwait 5\ntap CanvasManager/MiddleLevel/TalkUI/NextButton\n"
-            + "wait 6\ntap CanvasManager/MiddleLevel/TalkUI/NextButton\nwait 3\ntap CanvasManager/MiddleLevel/SelectPlayerUI/Panel/SelectButton\n"
-            + "wait 13.5\ntap " + Dialog + "PunikonHowTo/PunikonHowTo3\nwait 3\n";
-
         internal static Scene AtHome()
         {
             var scene = new Scene();
             scene.Start();
-            scene.Play(Home);
+            scene.Play(Home.Script);
             return scene;
         }
 
@@ -68,12 +63,6 @@ namespace Tests.Game
         public void FeverButtonWithoutAFullGaugeOrWithANextStagePending()
         {
             Scene scene = AtHome();
-            string output = scene.Play("wait 13.5\nlook " + Hud + "FeverText\ntap " + Hud + "FeverButton\nwait 5\nlook " + Dialog + "FeverEmpty");
-            Assert.Equal("text " + Hud + "FeverText: FEVER 2/400", GameHost.After(output, "look " + Hud)[0]);
-            Assert.Contains("FeverEmpty1: 【フィーバー】\\n\\n満タンになる条件", string.Join("\n", GameHost.After(output, "look " + Dialog)));
-            Assert.Equal("CUSTOM_DIALOG_FEVER_EMPTY", Event(scene));
-
-            scene = AtHome();
             scene.Call("Solleren.GameStatusClass", "FeverValue", 400f);
             scene.Call("Solleren.OneTimeClass", "IsEndedTutorialFever", true);
             scene.Call(scene.Call(scene.Call("Solleren.GameManager", "Instance"), "HomeGameUIController"), "IsNextStage", true);

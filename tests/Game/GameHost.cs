@@ -18,6 +18,9 @@ namespace Tests.Game
     /// </summary>
     public static class GameHost
     {
+        public const string Hud = "CanvasManager/BottomLevel/HomeGameUI/HUD/";
+        public const string Dialog = "CanvasManager/TopLevel/CustomDialogAdAddUI/ContentParent/Contents/";
+
         public static string Run(string script, bool japanese = false)
         {
             var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll"))
@@ -37,12 +40,13 @@ namespace Tests.Game
         }
 
         /// <summary>
-        /// The lines that look printed for one path after the last command that matches marker.
+        /// The lines printed after the last (or first) command that starts with marker (a marker ending in a new line
+        /// matches that command only).
         /// </summary>
-        public static string[] After(string output, string marker)
+        public static string[] After(string output, string marker, bool first = false)
         {
-            return output.Substring(output.LastIndexOf("> " + marker, StringComparison.Ordinal)).Split('\n').Skip(1)
-                .TakeWhile(line => !line.StartsWith("> ")).ToArray();
+            int at = first ? output.IndexOf("> " + marker, StringComparison.Ordinal) : output.LastIndexOf("> " + marker, StringComparison.Ordinal);
+            return output.Substring(at).Split('\n').Skip(1).TakeWhile(line => !line.StartsWith("> ")).ToArray();
         }
     }
 

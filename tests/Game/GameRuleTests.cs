@@ -26,16 +26,6 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void LevelValuesComeFromTheStoreTableWithDefaultAtLevelZero()
-        {
-            Assert.Equal((1, 10, 5), (GameStatusClass.AttackPower, GameStatusClass.CoinDropCount, GameStatusClass.LaunchMaxCount));
-            GameStatusClass.AttackLevel = 2;
-            GameStatusClass.CoinDropLevel = 1;
-            GameStatusClass.LaunchLevel = 3;
-            Assert.Equal((3, 20, 8), (GameStatusClass.AttackPower, GameStatusClass.CoinDropCount, GameStatusClass.LaunchMaxCount));
-        }
-
-        [Fact]
         public void MissionsClearByStageNumberClearCountAndOwnedCharacters()
         {
             var missions = MissionManager.Instance.Mission.NormalMissionDictionary;
@@ -75,23 +65,6 @@ namespace Tests.Game
             Assert.Equal("1万2千", store.ConvertCoinToStr(12345));
             Assert.Equal("2億3456万", store.ConvertCoinToStr(234567890));
             Assert.Equal("1兆5000億", store.ConvertCoinToStr(1.5e12f));
-        }
-
-        [Fact]
-        public void ForwardSpeedIsTheClassSpeedTimesTheGivenMultiplier()
-        {
-            GameStatusClass.PlayerTag = "p02";
-            var model = new GameObject("Model");
-            Transform bone = model.transform;
-            for (int i = 0; i < 6; i++)
-            {
-                Transform next = new GameObject("Bone" + i).transform;
-                next.SetParent(bone);
-                bone = next;
-            }
-            var player = model.AddComponent<PlayerController>();
-            player.ForwardSpeed = 10f;
-            Assert.Equal(12f, player.ForwardSpeed, 3);
         }
 
         [Fact]

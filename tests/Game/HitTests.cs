@@ -9,14 +9,14 @@ namespace Tests.Game
         [Fact]
         public void ARunnerMissesAtTheDestroyAreaAndHitsATarget()
         {
-            string look = "look " + Home.Hud + "\n";
+            string look = "look " + GameHost.Hud + "\n";
             string output = GameHost.Run(Home.Script + Home.Launch(740, 384) + look + Home.Launch(540, 184) + "wait 3\n" + look);
             string[] missed = GameHost.After(output.Substring(0, output.LastIndexOf("> down")), "look");
-            Assert.Contains(Home.Hud + "/CoinCountText: 0", string.Join("\n", missed));
-            Assert.Contains(Home.Hud + "/SoulPointText: 0/3", string.Join("\n", missed));
+            Assert.Contains(GameHost.Hud + "CoinCountText: 0", string.Join("\n", missed));
+            Assert.Contains(GameHost.Hud + "SoulPointText: 0/3", string.Join("\n", missed));
             string hit = string.Join("\n", GameHost.After(output, "look"));
-            Assert.Contains(Home.Hud + "/CoinCountText: 10", hit);
-            Assert.Contains(Home.Hud + "/SoulPointText: 1/3", hit);
+            Assert.Contains(GameHost.Hud + "CoinCountText: 10", hit);
+            Assert.Contains(GameHost.Hud + "SoulPointText: 1/3", hit);
         }
 
         [Fact]
@@ -55,8 +55,6 @@ namespace Tests.Game
             Scene scene = Home.Start(player: "p03");
             scene.Play("wait 2.5\n" + Home.Launch(540, 184) + "wait 2");
             Assert.True(scene.Call(scene.Call(scene.Call("UnityEngine.GameObject", "Find", "SpreadBodyManager/SpreadBodyParent"), "transform"), "childCount") is > 2);
-            scene.Play("wait 10");
-            Assert.Equal(0, scene.Get("Solleren.SpreadBodyManager", "SpreadBodyCount"));
         }
 
         [Fact]

@@ -9,8 +9,6 @@ namespace Tests.Game
     /// </summary>
     internal static class Home
     {
-        public const string Hud = "CanvasManager/BottomLevel/HomeGameUI/HUD";
-
         // From the first start to home: the tutorial talk, player select, target intro and the Punikon how-to.
         public const string Script = "wait 5\ntap CanvasManager/MiddleLevel/TalkUI/NextButton\nwait 5\n"
             + "tap CanvasManager/MiddleLevel/TalkUI/NextButton\nwait 6\ntap CanvasManager/MiddleLevel/TalkUI/NextButton\nwait 3\n"
@@ -43,7 +41,7 @@ namespace Tests.Game
             object home = scene.Get("Solleren.GameManager", "HomeGameUIController");
             scene.Call(home.GetType(), "soulPoint", 1000);
             scene.Call(home, "iTweenCallbackSoulAttackBall");
-            scene.Play($"tap {Hud}/NextStageButton\nwait 17\ntap CanvasManager/MiddleLevel/BeatMotokareUI/ScreenButton\nwait 5");
+            scene.Play($"tap {GameHost.Hud}NextStageButton\nwait 17\ntap CanvasManager/MiddleLevel/BeatMotokareUI/ScreenButton\nwait 5");
             return scene;
         }
 
@@ -59,7 +57,7 @@ namespace Tests.Game
     [Collection("Scene")]
     public class HomePlayTests
     {
-        private const string Footer = Home.Hud + "/FooterLaunchGameObject";
+        private const string Footer = GameHost.Hud + "FooterLaunchGameObject";
 
         [Fact]
         public void HomePlayCancelsLaunchesComesBackAndRunsEmpty()
@@ -76,17 +74,17 @@ namespace Tests.Game
         [Fact]
         public void PunikonReleaseLaunchesBelowCancelsAboveAndStopsWhenEmptyOrClearing()
         {
-            Scene scene = Home.Start();
+            Scene scene = Home.Start(player: "p02");
             Func<object> waiting = () => scene.Get("Solleren.PlayerManager", "ActivePlayerController");
             object player = waiting();
             scene.Play(Home.Launch(640, 584));
             Assert.Equal(false, scene.Call(player, "IsLaunch"));
             Assert.Equal(0f, (float)scene.Call(scene.Position(player, "eulerAngles"), "y"), 3);
 
-            // 100 right and 100 below: a span of 100 gives 7, and the player heads 45° to the left.
+            // 100 right and 100 below: a span of 100 gives 7, times p02's class speed 1.2, and the player heads 45° to the left.
             scene.Play("down 540 384\ndrag 640 284\nup 640 284");
             Assert.Equal(true, scene.Call(player, "IsLaunch"));
-            Assert.Equal(7f, scene.Call(player, "ForwardSpeed"));
+            Assert.Equal(8.4f, (float)scene.Call(player, "ForwardSpeed"), 3);
             Assert.Equal(315f, (float)scene.Call(scene.Position(player, "eulerAngles"), "y"), 3);
             Assert.Equal(4, scene.Call("Solleren.PlayerManager", "PlayerLaunchAbleCount"));
             Assert.Same(scene.Call(player, "HeadBone"), scene.Get("Solleren.CameraManager", "HomeGameLookUpdateTarget"));

@@ -8,17 +8,17 @@ namespace Tests.Game
     [Collection("Scene")]
     public class SavedFlagTests
     {
-        private const string Store = "tap " + FeverTests.Hud + "StoreButton\nwait 2\n";
+        private const string Store = "tap " + GameHost.Hud + "StoreButton\nwait 2\n";
         private const string Return = "tap CanvasManager/MiddleLevel/StoreUI/ReturnButton\nwait 2\n";
 
         [Fact]
         public void PunikonTutorialOpensOnceAndTheAdSpaceShows()
         {
-            string output = GameHost.Run(FeverTests.Home + "look " + FeverTests.Hud + "AdSpaceGameObject\n" + Store + Return + "look " + FeverTests.Dialog + "\nlook " + FeverTests.Hud + "FeverText\n");
+            string output = GameHost.Run(Home.Script + "look " + GameHost.Hud + "AdSpaceGameObject\n" + Store + Return + "look " + GameHost.Dialog + "\nlook " + GameHost.Hud + "FeverText\n");
             Assert.DoesNotContain("no button", output);
-            Assert.Equal("text " + FeverTests.Hud + "AdSpaceGameObject/AdText: ", GameHost.After(output, "look " + FeverTests.Hud + "AdSpace")[0]);
-            Assert.DoesNotContain(GameHost.After(output, "look " + FeverTests.Dialog), line => line.Contains("PunikonHowTo"));
-            Assert.Equal("text " + FeverTests.Hud + "FeverText: FEVER 0/400", GameHost.After(output, "look " + FeverTests.Hud + "FeverText")[0]);
+            Assert.Equal("text " + GameHost.Hud + "AdSpaceGameObject/AdText: ", GameHost.After(output, "look " + GameHost.Hud + "AdSpace")[0]);
+            Assert.DoesNotContain(GameHost.After(output, "look " + GameHost.Dialog), line => line.Contains("PunikonHowTo"));
+            Assert.Equal("text " + GameHost.Hud + "FeverText: FEVER 0/400", GameHost.After(output, "look " + GameHost.Hud + "FeverText")[0]);
         }
 
         [Fact]
@@ -37,8 +37,8 @@ namespace Tests.Game
             }
             Assert.False(Buy(0));
             Assert.True(Buy(1));
-            string output = scene.Play("tap CanvasManager/MiddleTopLevel/PurchaseUI/ReturnButton\nwait 2\n" + Return + "look " + FeverTests.Hud);
-            Assert.Equal(new[] { "text " + FeverTests.Hud + "CrystalCountText: 70" }, System.Array.FindAll(GameHost.After(output, "look"), line => line.Contains("Crystal") || line.Contains("AdSpace")));
+            string output = scene.Play("tap CanvasManager/MiddleTopLevel/PurchaseUI/ReturnButton\nwait 2\n" + Return + "look " + GameHost.Hud);
+            Assert.Equal(new[] { "text " + GameHost.Hud + "CrystalCountText: 70" }, System.Array.FindAll(GameHost.After(output, "look"), line => line.Contains("Crystal") || line.Contains("AdSpace")));
         }
     }
 }

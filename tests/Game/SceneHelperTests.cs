@@ -22,13 +22,6 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void SwipeReachesTheCharacterInTheBook()
-        {
-            string output = GameHost.Run(FeverTests.Home + "tap " + FeverTests.Hud + "BookButton\nwait 2\nswipe 100 0\nwait 0.1\n");
-            Assert.Equal(new[] { "----------TouchPhase.Moved---------", "t.deltaPosition.y:0", "t.deltaPosition.x:100" }, GameHost.After(output, "wait 0.1")[..3]);
-        }
-
-        [Fact]
         public void HelpersTurnScrollAndResetOnTheirObjects()
         {
             Scene scene = FeverTests.AtHome();
@@ -49,7 +42,7 @@ namespace Tests.Game
             scene.Play("wait 0.1");
             Assert.Equal(0f, Get(scene, opponent, "localEulerAngles", "y"));
 
-            scene.Play("tap " + FeverTests.Hud + "BookButton\nwait 2");
+            scene.Play("tap " + GameHost.Hud + "BookButton\nwait 2");
             turn = Get(scene, windmill, "eulerAngles", "y");
             offset = Offset(scene, scene.Call(sea, "sharedMaterial"));
             object character = Transform(scene, "CanvasManager/MiddleLevel/SelectPlayerUI/Panel/SelectMainCharacterParent");

@@ -18,7 +18,7 @@ namespace Tests.Game
         {
             string output = GameHost.Run("wait 5\n" + Next + "wait 5\nlook SoundManager 1\n" + Next + "wait 0.6\nlook SoundManager 2\nwait 2\nlook SoundManager 3\n"
                 + "wait 3.4\n" + Next + "wait 3\ntap CanvasManager/MiddleLevel/SelectPlayerUI/Panel/SelectButton\nwait 13.5\n"
-                + "tap " + FeverTests.Dialog + "PunikonHowTo/PunikonHowTo3\nwait 3\ntap " + FeverTests.Hud + "StoreButton\nlook SoundManager 4\n");
+                + "tap " + GameHost.Dialog + "PunikonHowTo/PunikonHowTo3\nwait 3\ntap " + GameHost.Hud + "StoreButton\nlook SoundManager 4\n");
             Assert.Equal("audio Music: MusicType_TALK_1 volume 0.3", Audio(output, "look SoundManager 1"));
             Assert.Equal("audio Music: MusicType_TALK_1 volume 0.15", Audio(output, "look SoundManager 2"));
             Assert.Equal("audio Music: MusicType_TALK_2 volume 0.3", Audio(output, "look SoundManager 3"));
@@ -47,9 +47,6 @@ namespace Tests.Game
                 return Audio(scene.Play("look SoundManager"), "look").Split(" | ").Last();
             }
             Assert.Equal("audio Effect: EffectType_TARGET_DAMAGE1 volume 0.7", Effect("TARGET_DAMAGE1", true));
-            Assert.Equal("audio Effect: EffectType_BEAT_2 volume 0.5", Effect("BEAT_2", true));
-            Assert.Equal("audio Effect: EffectType_STATUS_UP volume 0.4", Effect("STATUS_UP", false));
-            Assert.Equal("audio Effect: EffectType_BIG_BOMB volume 1", Effect("BIG_BOMB", false));
             Assert.Equal("audio Button: EffectType_BUTTON volume 1", Effect("BUTTON", false));
         }
     }

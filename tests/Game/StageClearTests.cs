@@ -11,7 +11,7 @@ namespace Tests.Game
         public void StageClearKicksShowsTheResultAndOpensTheNextTalk()
         {
             string beat = "CanvasManager/MiddleLevel/BeatMotokareUI";
-            string output = GameHost.Run(Home.Script + Home.Launch(540, 184) + $"wait 3\ntap {Home.Hud}/NextStageButton\nwait 18\nlook {beat}\n"
+            string output = GameHost.Run(Home.Script + Home.Launch(540, 184) + $"wait 3\ntap {GameHost.Hud}NextStageButton\nwait 18\nlook {beat}\n"
                 + $"tap {beat}/ScreenButton\nwait 5\nlook {Result}\ntap {Result}/NextButton\nwait 5\nlook CanvasManager/MiddleLevel/TalkUI\n");
             Assert.Contains("button " + beat + "/ScreenButton", GameHost.After(output, "look " + beat));
             Assert.Contains("text " + Result + "/CoinText: x100", GameHost.After(output, "look " + Result));

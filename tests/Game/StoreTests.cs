@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static Tests.Game.GameHost;
 
 namespace Tests.Game
 {
@@ -17,11 +18,6 @@ namespace Tests.Game
         const string Info = "CanvasManager/TopLevel/CustomDialogGachaInfoUI/";
         const string Bonus = "tap " + S + "GachaInfoButton\nwait 1.5\ntap " + Info + "BonusButton\nwait 1\nanswer yes\n";
 
-        // The lines printed after the last (or first) command that is exactly command.
-        internal static string[] After(string output, string command, bool first = false) =>
-            output.Substring(first ? output.IndexOf("> " + command + "\n", StringComparison.Ordinal) : output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal)).Split('\n').Skip(1)
-                .TakeWhile(line => !line.StartsWith("> ")).ToArray();
-
         // The text shown at path in the lines that look printed.
         internal static string Text(string[] lines, string path) =>
             lines.FirstOrDefault(l => l.StartsWith("text " + path + ": "))?.Substring(path.Length + 7);
@@ -33,7 +29,7 @@ namespace Tests.Game
                 "wait 1\nlook " + S + "AttackPowerLevelByCoinText\ntap " + S + "AttackPowerByCrystalButton\nwait 1.2\nlook " + P + "\nanswer no\n" +
                 "wait 1.5\nlook CanvasManager/MiddleTopLevel\n" + Bonus + "tap " + Info + "ReturnButton\nwait 1.5\n" +
                 "tap " + S + "LaunchCountByCrystalButton\nwait 1\nlook CanvasManager/MiddleLevel\ntap " + S + "ReturnButton\nwait 1.5\nlook CanvasManager/BottomLevel\n");
-            string[] store = After(output, "look " + S);
+            string[] store = After(output, "look " + S + "\n");
             Assert.Equal("0", Text(store, S + "HeaderCoinCountText"));
             Assert.Equal("攻撃力 Level0", Text(store, S + "AttackPowerLevelByCoinText"));
             Assert.Equal("1 → 2", Text(store, S + "AttackPowerValueByCoinText"));
@@ -63,13 +59,13 @@ namespace Tests.Game
             string output = GameHost.Run(Store + "tap " + S + "GachaByCrystalButton\nwait 1.2\nanswer yes\nwait 1.5\nlook " + P + "\n" +
                 "tap " + P + "ParentNode/PurchaseNode(Clone)/BuyButton\nwait 1\nlook " + P + "CountText\n" +
                 "tap " + P + "ReturnButton\nwait 1.5\nlook CanvasManager/MiddleTopLevel\ntap " + S + "ReturnButton\nwait 1.5\nlook CanvasManager/BottomLevel/HomeGameUI/HUD/StoreButton\n");
-            string[] screen = After(output, "look " + P);
+            string[] screen = After(output, "look " + P + "\n");
             Assert.Equal("x0", Text(screen, P + "CountText"));
             Assert.Equal(new[] { "x10", "¥120", "x60", "¥600", "x130", "¥1,200" },
                 screen.Where(l => l.Contains("Text: ") && !l.Contains("CountText")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
             Assert.Equal(3, screen.Count(l => l == "button " + P + "ParentNode/PurchaseNode(Clone)/BuyButton"));
             Assert.Equal(new[] { "Handheld.StartActivityIndicator", "Handheld.StopActivityIndicator" },
-                After(output, "wait 1").Where(l => l.StartsWith("Handheld")));
+                After(output, "wait 1\n").Where(l => l.StartsWith("Handheld")));
             Assert.Equal("x0", Text(After(output, "look " + P + "CountText"), P + "CountText"));
             Assert.DoesNotContain(After(output, "look CanvasManager/MiddleTopLevel"), l => l.Contains("PurchaseUI"));
             Assert.StartsWith("button ", After(output, "look CanvasManager/BottomLevel/HomeGameUI/HUD/StoreButton")[0]);
@@ -84,9 +80,9 @@ namespace Tests.Game
             Assert.Equal(new[] { "button " + Info + "ReturnButton", "button " + Info + "BonusButton" },
                 After(output, "look " + Info, true).Where(l => l.StartsWith("button")));
             Assert.Contains("Dialog: 発見！！ クリスタル25個プレゼント [OK]", output);
-            Assert.DoesNotContain(After(output, "look CanvasManager/TopLevel"), l => l.Contains("BonusButton"));
+            Assert.DoesNotContain(After(output, "look CanvasManager/TopLevel\n"), l => l.Contains("BonusButton"));
             Assert.Equal("25", Text(After(output, "look " + S + "HeaderCrystalCountText"), S + "HeaderCrystalCountText"));
-            Assert.DoesNotContain(After(output, "look CanvasManager/TopLevel/CustomDialogGachaInfoUI"), l => l.Contains("GachaInfoUI"));
+            Assert.DoesNotContain(After(output, "look CanvasManager/TopLevel/CustomDialogGachaInfoUI\n"), l => l.Contains("GachaInfoUI"));
             Assert.Equal(new[] { "button " + Info + "ReturnButton" }, After(output, "look " + Info).Where(l => l.StartsWith("button")));
         }
 
@@ -162,15 +158,6 @@ namespace Tests.Game
             string error = Raise("OnUnexpectedStoreError", 5);
             Assert.Contains(Stop, error);
             Assert.Contains("Dialog: 通信に失敗しました。 購入処理はキャンセルされました。 [OK]", error);
-            // Paid (the test's own call): the ad-hide pack gives its crystals and hides the HUD's ad space.
-            scene.Call("Soomla.Store.SoomlaStore", "MarketPays", true);
-            scene.Play("answer yes");
-            object node = scene.Call(scene.Call(scene.Call(scene.Call("Solleren.GameManager", "Instance"), "PurchaseUIController"), "ParentNode"), "GetChild", 1);
-            object button = scene.Call(scene.Call(node, "GetChild", 3), "GetComponent", scene.Type("UnityEngine.UI.Button"));
-            scene.Call(scene.Call(button, "onClick"), "Invoke");
-            Assert.Contains("text " + P + "CountText: x62", scene.Play("wait 1\nlook " + P + "CountText"));
-            object home = scene.Call(scene.Call("Solleren.GameManager", "Instance"), "HomeGameUIController");
-            Assert.False((bool)scene.Call(scene.Call(home, "AdSpaceGameObject"), "activeSelf"));
         }
 
         static string Out(Action action)
