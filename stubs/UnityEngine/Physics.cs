@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         [SerializeField] private bool m_Enabled = true;
-        [SerializeField] private bool m_IsTrigger;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 

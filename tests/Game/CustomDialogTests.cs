@@ -100,6 +100,15 @@ namespace Tests.Game
             countdown = scene.Play("wait 60\nlook " + Dialog + "FeverEmpty").Split('\n');
             Assert.Matches("^残り『 09:(09|10) 』分$", Text(countdown, Dialog + "FeverEmpty/FeverEmpty2"));
             Assert.Equal("( Comboでも回復するよ!! 残り『 81 』回 )", Text(countdown, Dialog + "FeverEmpty/FeverEmpty3"));
+            // Targets walk on under the dialog and leave by the DestroyArea, so their pool does not grow.
+            Assert.True((int)scene.Call(scene.Call(scene.Call("UnityEngine.GameObject", "Find", "TargetManager/TargetParent"), "transform"), "childCount") < 40);
+            // A countdown left from an earlier opening does not close a reopened dialog.
+            scene.Play("tap " + Dialog + "FeverEmpty/FeverEmpty4\nwait 1");
+            scene.Call("Solleren.GameStatusClass", "FeverValue", 396f);
+            scene.Play("tap " + Hud + "FeverButton\nwait 20\ntap " + Dialog + "FeverEmpty/FeverEmpty4\nwait 1");
+            scene.Call("Solleren.GameStatusClass", "FeverValue", 388f);
+            scene.Play("tap " + Hud + "FeverButton\nwait 10");
+            Assert.Equal("CUSTOM_DIALOG_FEVER_EMPTY", Event(scene));
             // A nearly full gauge: the countdown ends at home before the button is even usable.
             scene.Play("tap " + Dialog + "FeverEmpty/FeverEmpty4\nwait 1");
             scene.Call("Solleren.GameStatusClass", "FeverValue", 399.6f);

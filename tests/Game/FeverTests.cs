@@ -47,12 +47,15 @@ namespace Tests.Game
             object turn = scene.Call(light, "eulerAngles");
             scene.Play("wait 0.2");
             Assert.NotEqual(turn, scene.Call(light, "eulerAngles"));
+            // The runner that comes out after a launch holds both weapons too.
+            scene.Play(Home.Launch(540, 184));
+            Assert.Equal("FEVER 1.5 Skybox/Black 0.3-0.3 True,True", State(scene));
 
             // 20 s of game time at 1.5x end about 13.3 s after the fade, 16 s after the tap.
-            scene.Play("wait 12");
+            scene.Play("wait 10.8");
             Assert.StartsWith("FEVER 1.5", State(scene));
             scene.Play("wait 1.5");
-            Assert.StartsWith("HOME_GAME 1 Skybox/Stage 0.3-1 ", State(scene));
+            Assert.Equal("HOME_GAME 1 Skybox/Stage 0.3-1 False,True", State(scene));
             Assert.Null(Find(scene, "CanvasManager/MiddleLevel/FeverUI"));
 
             scene.Call("Solleren.GameStatusClass", "FeverValue", 400f);

@@ -14,18 +14,31 @@ namespace Tests.Game
             string[] missed = GameHost.After(output.Substring(0, output.LastIndexOf("> down")), "look");
             Assert.Contains(GameHost.Hud + "CoinCountText: 0", string.Join("\n", missed));
             Assert.Contains(GameHost.Hud + "SoulPointText: 0/3", string.Join("\n", missed));
-            string hit = string.Join("\n", GameHost.After(output, "look"));
-            Assert.Contains(GameHost.Hud + "CoinCountText: 10", hit);
-            Assert.Contains(GameHost.Hud + "SoulPointText: 1/3", hit);
+            // A coin unit and a soul point for each target hit.
+            Assert.Matches(@"(?s)CoinCountText: ([1-3])0\n.*SoulPointText: \1/3", string.Join("\n", GameHost.After(output, "look")));
         }
 
         [Fact]
         public void PlayerTriggersMissAtTheDestroyAreaPassOthersAndStrikeATargetUnlessRushing()
         {
             Scene scene = Home.Start();
-            object player = scene.Get("Solleren.PlayerManager", "ActivePlayerController");
-            object target = scene.Call(scene.Call(scene.Call("UnityEngine.GameObject", "Find", "TargetManager/TargetParent"), "transform"), "GetChild", 0);
+            object targets = scene.Call("UnityEngine.GameObject", "Find", "TargetManager/TargetParent");
+            object target = scene.Call(scene.Call(targets, "transform"), "GetChild", 0);
             System.Func<object, object> collider = go => scene.Call(go, "GetComponent", scene.Type("UnityEngine.Collider"));
+
+            // With no target in the way, a run in any direction the pad allows ends at a DestroyArea.
+            scene.Call(targets, "SetActive", false);
+            object[] runners = new object[2];
+            for (int i = 0; i < 2; i++)
+            {
+                runners[i] = scene.Get("Solleren.PlayerManager", "ActivePlayerController");
+                scene.Play(Home.Launch(540 + 200 * (1 - 2 * i), 98));
+            }
+            scene.Play("wait 3");
+            Assert.All(runners, runner => Assert.Equal(false, scene.Call(scene.Call(runner, "gameObject"), "activeSelf")));
+            scene.Call(targets, "SetActive", true);
+
+            object player = scene.Get("Solleren.PlayerManager", "ActivePlayerController");
             System.Func<string> state = () => scene.Call(scene.Call(player, "anim"), "current").ToString();
 
             scene.Call(player, "OnTriggerEnter", collider(player));
@@ -47,6 +60,13 @@ namespace Tests.Game
             scene.Play("wait 0.6");
             Assert.Equal(false, scene.Call(scene.Call(player, "gameObject"), "activeSelf"));
             Assert.Equal("(-4.0, 0.0, 86.0)", scene.Position(player).ToString());
+
+            // A runner that comes after the target in the trigger pass still hears the hit after the target hides.
+            player = scene.Call(scene.Call("Solleren.PlayerManager", "Instance"), "CreatePlayer");
+            scene.Call(scene.Call(target, "gameObject"), "SetActive", true);
+            scene.Call(scene.Call(player, "transform"), "position", scene.Position(target));
+            scene.Play("wait 0.04");
+            Assert.Equal("Attack", state());
         }
 
         [Fact]

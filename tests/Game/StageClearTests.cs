@@ -11,7 +11,7 @@ namespace Tests.Game
         public void StageClearKicksShowsTheResultAndOpensTheNextTalk()
         {
             string beat = "CanvasManager/MiddleLevel/BeatMotokareUI";
-            string output = GameHost.Run(Home.Script + Home.Launch(540, 184) + $"wait 3\ntap {GameHost.Hud}NextStageButton\nwait 18\nlook {beat}\n"
+            string output = GameHost.Run(Home.Script + Home.Launch(540, 184) + "wait 3\n" + Home.Launch(540, 184) + $"wait 3\ntap {GameHost.Hud}NextStageButton\nwait 18\nlook {beat}\n"
                 + $"tap {beat}/ScreenButton\nwait 5\nlook {Result}\ntap {Result}/NextButton\nwait 5\nlook CanvasManager/MiddleLevel/TalkUI\n");
             Assert.Contains("button " + beat + "/ScreenButton", GameHost.After(output, "look " + beat));
             Assert.Contains("text " + Result + "/CoinText: x100", GameHost.After(output, "look " + Result));
@@ -27,6 +27,7 @@ namespace Tests.Game
         public void ClearResultLeadsByStageOrFirstToTheReviewOnAJapaneseDevice(int stage, bool japanese, string next, int nextStage, float coins, int clears)
         {
             Scene scene = Home.AtClearResult(stage, japanese);
+            Assert.Matches(@"^(\d+)/\1$", (string)scene.Call(scene.Call(scene.Get("Solleren.GameManager", "HomeGameUIController"), "SoulPointText"), "text"));
             Assert.Equal(1f, scene.Call("UnityEngine.Time", "timeScale"));
             var missions = (System.Collections.IDictionary)scene.Call(scene.Get("Solleren.MissionManager", "Mission"), "NormalMissionDictionary");
             Assert.Equal(true, scene.Call(missions["mStage1"], "IsCleared"));

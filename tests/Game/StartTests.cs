@@ -36,7 +36,9 @@ namespace Tests.Game
             Assert.Contains("text " + Talk + "/ProloguePanel/PrologueUIText: ――その夜、\\n\n", output);
             Assert.Contains("audio Music: MusicType_TALK_2 volume 0.3", output);
 
-            output = scene.Play("wait 2\n" + TapNext + "wait 2\nlook " + Select + "\n");
+            // A tap in the pause at a line break shows the whole message; the next tap goes on.
+            output = scene.Play(TapNext + "look " + Talk + "\n" + TapNext + "wait 2\nlook " + Select + "\n");
+            Assert.Contains("text " + Talk + "/ProloguePanel/PrologueUIText: ――その夜、\\n少女は決意した。", output);
             Assert.Contains("text " + Select + "/SelectButtonText: スタート", output);
         }
 
@@ -86,6 +88,9 @@ namespace Tests.Game
             Assert.Contains("action=LINEタップ label=選択画面", output);
             Assert.Contains("button CanvasManager/BottomLevel/HomeGameUI/HUD/BookButton", output);
             Assert.Equal("p02", scene.Call("Solleren.GameStatusClass", "PlayerTag"));
+            // The player waiting at home is the chosen character.
+            Assert.NotNull(scene.Call("UnityEngine.GameObject", "Find", "PlayerManager/PlayerParent/Player_p02"));
+            Assert.Null(scene.Call("UnityEngine.GameObject", "Find", "PlayerManager/PlayerParent/Player_p01"));
         }
 
         [Fact]
