@@ -70,6 +70,7 @@ namespace Solleren
             // any remaining messages and goes straight to player selection.
             if (activeUIFlag == NOBODY && talkMessageClass.FontColor.Equals(Color.red))
             {
+                NextButton.interactable = false;
                 GameManager.Instance.StartCoroutine(UtilityManager.Instance.CustomInvoke(
                     NextEvent, 2f));
             }

@@ -21,9 +21,10 @@ namespace UnityEngine
         internal Transform() { }
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
+        // Like the engine, a rotation that is not a number is refused and the old one kept.
+        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = float.IsNaN(value.x + value.y + value.z + value.w) ? m_LocalRotation : value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         public Vector3 position
@@ -35,7 +36,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parentTransform == null ? m_LocalRotation : parentTransform.rotation * m_LocalRotation;
-            set => m_LocalRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+            set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
         public Vector3 lossyScale => parentTransform == null ? m_LocalScale : Vector3.Scale(parentTransform.lossyScale, m_LocalScale);
@@ -68,7 +69,7 @@ namespace UnityEngine
             position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
         }
 
-        public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
+        public void Rotate(Vector3 eulers) => localRotation = m_LocalRotation * Quaternion.Euler(eulers);
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
         public void LookAt(Transform target) => LookAt(target.position);

@@ -76,6 +76,11 @@ namespace Tests.Game
         {
             Scene scene = Home.Start(player: "p02");
             Func<object> waiting = () => scene.Get("Solleren.PlayerManager", "ActivePlayerController");
+            // Released at the pad's exact centre, the aim is not a number: the runner keeps its rotation and bursts nothing.
+            object home = scene.Get("Solleren.GameManager", "HomeGameUIController");
+            scene.Play("down 540 384\nwait 1.2\ndrag 600 184\ndrag 540 384\nup 540 384\nwait 3.2");
+            Assert.Equal(0, scene.Call(home.GetType(), "soulPoint"));
+
             object player = waiting();
             scene.Play(Home.Launch(640, 584));
             Assert.Equal(false, scene.Call(player, "IsLaunch"));
@@ -90,7 +95,6 @@ namespace Tests.Game
             Assert.Same(scene.Call(player, "HeadBone"), scene.Get("Solleren.CameraManager", "HomeGameLookUpdateTarget"));
             Assert.NotSame(player, waiting());
 
-            object home = scene.Get("Solleren.GameManager", "HomeGameUIController");
             scene.Play(Home.Launch(540, 184).Replace("up", "#"));
             scene.Call(home, "IsNextStage", true);
             scene.Play("up 540 184");

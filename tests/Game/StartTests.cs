@@ -98,9 +98,12 @@ namespace Tests.Game
         {
             var scene = new Scene();
             scene.Call("Solleren.GameStatusClass", "StageNumber", 10);
+            scene.Call("Solleren.GameStatusClass", "ClearCount", 1);
             scene.Start();
-            string output = scene.Play("wait 5\n" + TapNext + "wait 4\nlook " + Talk + "\nwait 4\nlook " + Select + "\n");
+            // After a clear the button is on while the line types: a tap shows it whole and turns it off.
+            string output = scene.Play("wait 5\n" + TapNext + "wait 1.7\n" + TapNext + "look " + Talk + "\n" + TapNext + "wait 4\nlook " + Select + "\n");
             Assert.Contains("text " + Talk + "/ProloguePanel/PrologueUIText: これで最後…", output);
+            Assert.Contains("refused: " + Talk + "/NextButton is not interactable", output);
             Assert.Contains("text " + Select + "/SelectButtonText: スタート", output);
         }
     }
