@@ -83,6 +83,7 @@ namespace Solleren{
             timeUntilDisplay = drowTextString.Length * IntervalForCharacterDisplay;
             timeSpaned = 0;
             lastUpdateCharacter = -1;
+            lineBreakWaitCount = 0;
             currentTextCharArr = new char[drowTextString.Length];
             for (int i = 0; i < drowTextString.Length; i++)
             {

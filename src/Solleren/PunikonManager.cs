@@ -141,6 +141,8 @@ namespace Solleren
 		{
 			SBone.localPosition = Vector3.zero;
 			MBone.localPosition = Vector3.zero;
+			// No drag yet: a release without one cancels, as a release above the centre does.
+			isUp = true;
 			IsDown = true;
 			CameraManager.Instance.MoveTopTween();
 			PlayerManager.Instance.ActivePlayerController.MoveToSetposition();

@@ -40,7 +40,7 @@ namespace Solleren
             {
                 if (IsRandom)
                 {
-                    rotateVector3 = new Vector3(Random.Range(RotateX1, RotateX2), Random.Range(RotateY1, RotateY2), Random.Range(RotateZ1, RotateZ2)) * Time.deltaTime;
+                    rotateVector3 = new Vector3(Random.Range(RotateX1, RotateX2), Random.Range(RotateY1, RotateY2), Random.Range(RotateZ1, RotateZ2));
                 }
                 else
                 {

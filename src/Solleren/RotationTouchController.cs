@@ -37,7 +37,7 @@ namespace Solleren
 			int tc = Input.touches.Count (t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled);
 
 			if (tc == 1) {
-				Touch t = Input.touches.First ();
+				Touch t = Input.touches.First (l => l.phase != TouchPhase.Ended && l.phase != TouchPhase.Canceled);
 
 				switch (t.phase) {
 
@@ -54,9 +54,9 @@ namespace Solleren
 					if (isY) {
 						// Rotation is relative, so each frame adds its swipe delta times Speed; a
 						// 10 pixel move turns about 1 degree.
-						transform.Rotate (transform.rotation.x, transform.rotation.y + (deltaX * Speed), 0);
+						transform.Rotate (0, deltaX * Speed, 0);
 					} else {
-						transform.Rotate (transform.rotation.x + (deltaY * Speed), transform.rotation.y, 0);
+						transform.Rotate (deltaY * Speed, 0, 0);
 					}
 
 					Debug.Log ("----------TouchPhase.Moved---------");

@@ -136,9 +136,8 @@ namespace Solleren {
 			if (!LisSet || instance == null){
 				instance = Instantiate(SpreadBodyGameObject, Lposition, Quaternion.Euler(0, 0, 0)) as GameObject;
 				instance.name = SPREAD_BODY_GAMEOBJECT_NAME;
-				// worldPositionStays false makes Lposition act as a position local to
-				// SpreadBodyParent.
-				instance.transform.SetParent(SpreadBodyParent, false);
+				// worldPositionStays true keeps Lposition in world space, as for a reused piece.
+				instance.transform.SetParent(SpreadBodyParent, true);
 				instance.SetActive(LisActive);
 				pooledSpreadBodyObjects.Add(instance);
 			}

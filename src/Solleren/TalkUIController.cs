@@ -178,7 +178,9 @@ namespace Solleren
             talkClass = new TalkClass(LoadData.StageTalkJson["stage" + GameStatusClass.StageNumber]);
             talkedCount = 0;
             // This must run before any message is shown, because it sets textRectTrans, which
-            // SetDrowTextData writes to.
+            // SetDrowTextData writes to. The flag is cleared first, as the last talk may have
+            // ended on the target tag.
+            activeUIFlag = string.Empty;
             IsSwitchUI(TARGET);
             CharacterImageR.sprite = LoadData.LoadCharacterSprite(talkClass.UserTag);
             // The 2D character stays invisible until SetMiddleSwitchAloneTalkUI turns it white.
@@ -217,9 +219,9 @@ namespace Solleren
 
         void NextTalk()
         {
-            // With ClearCount 0 the button is turned off here. It is turned back on only by
-            // OnDrowTextComplete, because the fade callbacks need ClearCount > 0.
-            if (GameStatusClass.ClearCount >= 0)
+            // With ClearCount 0 the button is turned off here and turned back on by
+            // OnDrowTextComplete; after a clear it stays on, so typing can be skipped.
+            if (GameStatusClass.ClearCount == 0)
             {
                 NextButton.interactable = false;
             }
@@ -376,6 +378,7 @@ namespace Solleren
                     TalkUI.gameObject.SetActive(true);
                     PrologueUI.gameObject.SetActive(false);
                     textRectTrans = TalkUITextTransform.GetComponent<RectTransform>();
+                    DrowText = TalkUIText;
 
                     if (LUITag == ALONE)
                     {

@@ -19,8 +19,8 @@ namespace Solleren
         private static int WHITE = 1;
         private static int BLACK = 0;
         /// <summary>
-        /// Shared by all fades and flashes; starting a flash during a fade changes the fade's tint
-        /// as well.
+        /// Shared by all fades and flashes; a flash during a fade changes the fade's tint for its
+        /// two frames.
         /// </summary>
         private static int color = 0;
 
@@ -38,6 +38,7 @@ namespace Solleren
         {
             // ReadPixels reads the frame buffer, which has to wait until the end of the frame.
             yield return new WaitForEndOfFrame();
+            Destroy(gui_Texture);
             gui_Texture = new Texture2D(1, 1, TextureFormat.RGB24, false);
             gui_Texture.ReadPixels(new Rect(0, 0, 1, 1), 0, 0);
             // The texture ends up pure white, so GUI.color alone decides the overlay's tint and
@@ -91,10 +92,14 @@ namespace Solleren
         }
 
         /// <summary>
-        /// Half-transparent white for two frames, together with a camera shake.
+        /// Half-transparent white for two frames, together with a camera shake; a fade under way
+        /// gets its overlay back afterwards.
         /// </summary>
         private IEnumerator DisplayFlash()
         {
+            int Lcolor = color;
+            float LfadeAlpha = fadeAlpha;
+            bool LisGUIDisplayLight = IsGUIDisplayLight;
             color = WHITE;
             fadeAlpha = 0.5f;
             IsGUIDisplayLight = true;
@@ -102,8 +107,9 @@ namespace Solleren
             CameraManager.Instance.Shake(0.3f, 1.5f);
             yield return new WaitForEndOfFrame();
             yield return new WaitForEndOfFrame();
-            fadeAlpha = 0.0f;
-            IsGUIDisplayLight = false;
+            color = Lcolor;
+            fadeAlpha = LfadeAlpha;
+            IsGUIDisplayLight = LisGUIDisplayLight;
 
         }
 

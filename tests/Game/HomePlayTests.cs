@@ -95,6 +95,12 @@ namespace Tests.Game
             Assert.Same(scene.Call(player, "HeadBone"), scene.Get("Solleren.CameraManager", "HomeGameLookUpdateTarget"));
             Assert.NotSame(player, waiting());
 
+            // A press released without a drag launches nothing, even right after a launching drag.
+            player = waiting();
+            scene.Play("down 540 384\nwait 1.2\nup 540 384");
+            Assert.Equal(false, scene.Call(player, "IsLaunch"));
+            Assert.Same(player, waiting());
+
             scene.Play(Home.Launch(540, 184).Replace("up", "#"));
             scene.Call(home, "IsNextStage", true);
             scene.Play("up 540 184");

@@ -50,6 +50,10 @@ namespace Tests.Game
             Assert.Equal(turn, Get(scene, windmill, "eulerAngles", "y"));
             Assert.Equal(offset, Offset(scene, scene.Call(sea, "sharedMaterial")));
             Assert.Equal(10f, Get(scene, character, "eulerAngles", "y"), 3);
+            // Once turned, a swipe turns by its own length alone.
+            scene.Play("swipe 0 100\nwait 0.1");
+            Assert.Equal("10.000 10.000", Get(scene, character, "eulerAngles", "x").ToString("0.000", CultureInfo.InvariantCulture) + " "
+                + Get(scene, character, "eulerAngles", "y").ToString("0.000", CultureInfo.InvariantCulture));
         }
 
         private static object Helper(Scene scene, string type, params object[] fields)
@@ -95,8 +99,10 @@ namespace Tests.Game
             object home = Helper(scene, "Solleren.RotateAnimationController", "RotateY1", 30, "SelectGameEventType", scene.Enum("Solleren.GameEventType", "HOME_GAME"));
             object tween = Helper(scene, "Solleren.RotateAnimationController", "RotateZ1", 90, "UseITween", true, "m_ITween_Time", 1);
             object homeTween = Helper(scene, "Solleren.RotateAnimationController", "RotateZ1", 90, "UseITween", true, "m_ITween_Time", 1, "SelectGameEventType", scene.Enum("Solleren.GameEventType", "HOME_GAME"));
+            // A random speed is drawn in degrees a second too: from 30 up to 31, excluded.
+            object random = Helper(scene, "Solleren.RotateAnimationController", "RotateY1", 30, "RotateY2", 31, "IsRandom", true);
             scene.Play("wait 0.5");
-            Assert.Equal("15 0 45 0", string.Join(" ", new[] { always, home, tween, homeTween }.Select(h => Math.Round(Get(scene, scene.Call(h, "transform"), "eulerAngles", h == always || h == home ? "y" : "z")))));
+            Assert.Equal("15 0 45 0 15", string.Join(" ", new[] { always, home, tween, homeTween, random }.Select(h => Math.Round(Get(scene, scene.Call(h, "transform"), "eulerAngles", h == tween || h == homeTween ? "z" : "y")))));
         }
     }
 }

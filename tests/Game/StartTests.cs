@@ -43,6 +43,33 @@ namespace Tests.Game
         }
 
         [Fact]
+        public void ATalkGoesBackFromTheProloguePanelAndTheNextTalkLaysOutItsOwnText()
+        {
+            // The tutorial talk as the target, a white nobody line, then the target again, in a text area of its own.
+            var talks = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources/Json/StageTalk.json")));
+            var messages = talks["stage10"]["messages"];
+            messages[0]["anchorMin"] = "0.1,0.2";
+            messages[1]["fontColor"] = "1,1,1,1";
+            var back = messages[0].DeepClone();
+            back["message"] = "もどってきた";
+            talks["stage1"]["messages"] = new System.Text.Json.Nodes.JsonArray(messages[0].DeepClone(), messages[1].DeepClone(), back);
+            var scene = new Scene();
+            scene.Call("Solleren.LoadData", "_stageTalkJson", scene.Call("JsonNode", "Parse", talks.ToJsonString()));
+            scene.Start();
+            string output = scene.Play("wait 5\n" + TapNext + "wait 4\n" + TapNext + "wait 4\nlook " + Talk + "\n");
+            Assert.Contains("text " + Talk + "/TalkPanel/TalkUIText: もどってきた", output);
+            Assert.DoesNotContain("ProloguePanel", output);
+
+            // The talk ended on the target tag: the next talk's screen shows its talk panel alone, with the message's area.
+            scene.Play(TapNext + "wait 3");
+            scene.Call(scene.Call("Solleren.GameManager", "Instance"), "StartEvent", scene.Enum("Solleren.GameEventType", "STAGE_TALK"));
+            output = scene.Play("wait 5\nlook " + Talk + "\n");
+            Assert.DoesNotContain("ProloguePanel", output);
+            object anchor = scene.Call(scene.Call(scene.Call("UnityEngine.GameObject", "Find", Talk + "/TalkPanel/TalkUIText"), "transform"), "anchorMin");
+            Assert.Equal((0.1f, 0.2f), ((float)scene.Call(anchor, "x"), (float)scene.Call(anchor, "y")));
+        }
+
+        [Fact]
         public void Job3_SelectPreviewsOwnedShakesUnownedAndStartsTheTargetIntro()
         {
             string output = GameHost.Run(ToSelect + "look " + Select + "\ntap " + Select + "/Horizontal3DNodesParent/p02/Button\n" +

@@ -17,13 +17,13 @@ namespace Tests.Tracking
     {
         static readonly Tracker T = Tracker.Instance;
 
-        // The lines the plug-in logs during call, with numbers in the invariant culture.
-        static string[] Log(Action call)
+        // The lines the plug-in logs during call, in the invariant culture or the one named.
+        static string[] Log(Action call, string cultureName = "")
         {
             var (output, culture) = (Console.Out, CultureInfo.CurrentCulture);
             var writer = new StringWriter();
             Console.SetOut(writer);
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(cultureName);
             try { call(); }
             finally { Console.SetOut(output); CultureInfo.CurrentCulture = culture; }
             return writer.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
@@ -51,6 +51,13 @@ namespace Tests.Tracking
             Assert.Equal(new[] { "DisplayedItems: [" + ItemJson("a1", ",\"est\": 5,\"eq\": 2,\"ecp\": 1,\"eup\": 1.5,\"ea\": 3") + "," +
                     ItemJson("b2", ",\"est\": 0,\"eq\": 1,\"ecp\": 0,\"eup\": 2,\"ea\": 2") + "]" },
                 Log(() => T.DisplayedItems(items)));
+
+            // A comma-decimal device and a name with a line break and a tab still give valid JSON.
+            var named = new List<Item> { new Item.Builder().SetName("a\nb\tc").SetUnitPrice(1.5).Build() };
+            string line = Log(() => T.DisplayedItems(named), "de-DE")[0];
+            var item = System.Text.Json.JsonDocument.Parse(line.Substring("DisplayedItems: ".Length)).RootElement[0];
+            Assert.Equal("a\nb\tc", item.GetProperty("en").GetString());
+            Assert.Equal(1.5, item.GetProperty("eup").GetDouble());
         }
 
         [Fact]

@@ -12,6 +12,8 @@ namespace Nex8Tracking.Internal.Native {
             return new Nex8Tracking.Internal.Native.Android.AndroidTracking();
 #elif UNITY_IOS
             return new Nex8Tracking.Internal.Native.IOS.IOSTracking();
+#else
+            return new Stub();
 #endif
         }
 

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Nex8Tracking.Internal.Serialize {
     /// <summary>
@@ -42,17 +44,23 @@ namespace Nex8Tracking.Internal.Serialize {
                 var value = kvp.Value;
                 if (IsNumericValue(value))
                 {
-                    // Numbers are appended with the current culture's formatting, so a comma
-                    // decimal separator would appear in the output.
-                    sb.Append(value);
+                    // Numbers are written in the invariant culture, so the decimal separator is
+                    // always a dot.
+                    sb.Append(System.Convert.ToString(value, CultureInfo.InvariantCulture));
                 }
                 else if (value is string)
                 {
-                    sb.Append("\"" + ((string)value).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
+                    // Control characters such as line breaks and tabs are written as \u escapes.
+                    sb.Append("\"" + Regex.Replace(((string)value).Replace("\\", "\\\\").Replace("\"", "\\\""),
+                        @"[\x00-\x1f]", m => "\\u" + ((int)m.Value[0]).ToString("x4")) + "\"");
                 }
                 else if (value is IJsonSerializer)
                 {
                     sb.Append(((IJsonSerializer)value).ToJsonString());
+                }
+                else if (value == null)
+                {
+                    sb.Append("null");
                 }
                 sb.Append(",");
             }
