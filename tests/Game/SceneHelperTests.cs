@@ -52,8 +52,8 @@ namespace Tests.Game
             Assert.Equal(10f, Get(scene, character, "eulerAngles", "y"), 3);
             // Once turned, a swipe turns by its own length alone.
             scene.Play("swipe 0 100\nwait 0.1");
-            Assert.Equal("10.000 10.000", Get(scene, character, "eulerAngles", "x").ToString("0.000", CultureInfo.InvariantCulture) + " "
-                + Get(scene, character, "eulerAngles", "y").ToString("0.000", CultureInfo.InvariantCulture));
+            Assert.Equal(10f, Get(scene, character, "eulerAngles", "x"), 3);
+            Assert.Equal(10f, Get(scene, character, "eulerAngles", "y"), 3);
         }
 
         private static object Helper(Scene scene, string type, params object[] fields)
