@@ -433,21 +433,21 @@ namespace Solleren
             };
             this.MainCamera.localPosition = Vector3.up * 20f;
             this.MainCamera.eulerAngles = Vector3.up * 90f;
-            float _val = 60;
+            float _time = 60;
 
-            Hashtable _tweenStepLength = new Hashtable();
-            _tweenStepLength.Add("path", _path);
-            _tweenStepLength.Add("easetype", iTween.EaseType.linear);
-            _tweenStepLength.Add("looptype", iTween.LoopType.loop);
-            _tweenStepLength.Add("time", _val);
-            iTween.MoveTo(this.MainCamera.gameObject, _tweenStepLength);
+            Hashtable _move = new Hashtable();
+            _move.Add("path", _path);
+            _move.Add("easetype", iTween.EaseType.linear);
+            _move.Add("looptype", iTween.LoopType.loop);
+            _move.Add("time", _time);
+            iTween.MoveTo(this.MainCamera.gameObject, _move);
 
             Hashtable _rot = new Hashtable();
             // RotateBy amounts are in full turns, so 1 means 360° per loop.
             _rot.Add("y", 1f);
             _rot.Add("easetype", iTween.EaseType.linear);
             _rot.Add("looptype", iTween.LoopType.loop);
-            _rot.Add("time", _val);
+            _rot.Add("time", _time);
             iTween.RotateBy(this.MainCamera.gameObject, _rot);
 
         }
@@ -468,19 +468,19 @@ namespace Solleren
             this.transform.eulerAngles = Vector3.up * 180f;
             this.MainCamera.localPosition = Vector3.zero;
             this.MainCamera.localRotation = Quaternion.Euler(Vector3.zero);
-            float _val = 240f;
+            float _time = 240f;
             Hashtable _move = new Hashtable();
             _move.Add("path", _path);
             _move.Add("easetype", iTween.EaseType.linear);
             _move.Add("looptype", iTween.LoopType.loop);
-            _move.Add("time", _val);
+            _move.Add("time", _time);
             iTween.MoveTo(this.gameObject, _move);
 
             Hashtable _rot = new Hashtable();
             _rot.Add("y", 1f);
             _rot.Add("easetype", iTween.EaseType.linear);
             _rot.Add("looptype", iTween.LoopType.loop);
-            _rot.Add("time", _val);
+            _rot.Add("time", _time);
             iTween.RotateBy(this.gameObject, _rot);
         }
 
@@ -500,19 +500,19 @@ namespace Solleren
             this.transform.eulerAngles = Vector3.up * 180f;
             this.MainCamera.localPosition = Vector3.zero;
             this.MainCamera.localRotation = Quaternion.Euler(Vector3.zero);
-            float _val = 240f;
+            float _time = 240f;
             Hashtable _move = new Hashtable();
             _move.Add("path", _path);
             _move.Add("easetype", iTween.EaseType.linear);
             _move.Add("looptype", iTween.LoopType.loop);
-            _move.Add("time", _val);
+            _move.Add("time", _time);
             iTween.MoveTo(this.gameObject, _move);
 
             Hashtable _rot = new Hashtable();
             _rot.Add("y", 1f);
             _rot.Add("easetype", iTween.EaseType.linear);
             _rot.Add("looptype", iTween.LoopType.loop);
-            _rot.Add("time", _val);
+            _rot.Add("time", _time);
             iTween.RotateBy(this.gameObject, _rot);
         }
         #endregion
@@ -526,15 +526,15 @@ namespace Solleren
         public void OnITweenBeatOpponentStep1()
         {
             SoundManager.Instance.PlayEffect(EffectType.BEAT_1, true);
-            Hashtable halt = new Hashtable();
-            halt.Add("position", new Vector3(1, 4f, -15));
-            halt.Add("looktarget", GameManager.Instance.BeatOpponentUIController.TmpTargetGameObject.transform.position + Vector3.up * 1.4f);
-            halt.Add("islocal", true); //UIからきた座標軸で動く
-            halt.Add("easetype", iTween.EaseType.easeInQuad);
-            halt.Add("oncomplete", "OnITweenBeatOpponentStep2");
-            halt.Add("oncompletetarget", this.gameObject);
-            halt.Add("time", 3f);
-            iTween.MoveTo(MainCamera.gameObject, halt);
+            Hashtable ht = new Hashtable();
+            ht.Add("position", new Vector3(1, 4f, -15));
+            ht.Add("looktarget", GameManager.Instance.BeatOpponentUIController.TmpTargetGameObject.transform.position + Vector3.up * 1.4f);
+            ht.Add("islocal", true); //UIからきた座標軸で動く
+            ht.Add("easetype", iTween.EaseType.easeInQuad);
+            ht.Add("oncomplete", "OnITweenBeatOpponentStep2");
+            ht.Add("oncompletetarget", this.gameObject);
+            ht.Add("time", 3f);
+            iTween.MoveTo(MainCamera.gameObject, ht);
         }
         public void OnITweenBeatOpponentStep2()
         {
@@ -544,21 +544,21 @@ namespace Solleren
             // tween ends at 0.9 s, just before the player arrives.
             MainCamera.localPosition = new Vector3(-3, 5, 0);
             MainCamera.eulerAngles = new Vector3(318.12f, 270.0004f, 0);
-            Hashtable halt = new Hashtable();
-            halt.Add("position", GameStatusClass.Stage.Position + new Vector3(-1f,0.5f,-5));
-            halt.Add("easetype", iTween.EaseType.linear);
-            halt.Add("time", 1f);
-            iTween.MoveTo(GameManager.Instance.BeatOpponentUIController.TmpPlayerGameObject, halt);
+            Hashtable ht = new Hashtable();
+            ht.Add("position", GameStatusClass.Stage.Position + new Vector3(-1f,0.5f,-5));
+            ht.Add("easetype", iTween.EaseType.linear);
+            ht.Add("time", 1f);
+            iTween.MoveTo(GameManager.Instance.BeatOpponentUIController.TmpPlayerGameObject, ht);
 
-            halt = new Hashtable();
-            halt.Add("position", new Vector3(4f, 0, -1f));
-            halt.Add("looktarget", GameManager.Instance.BeatOpponentUIController.TmpPlayerGameObject.transform.GetChild(0).GetChild(0));
-            halt.Add("islocal", true); //UIからきた座標軸で動く
-            halt.Add("easetype", iTween.EaseType.easeOutCirc);
-            halt.Add("oncomplete", "OnITweenBeatOpponentStep3");
-            halt.Add("oncompletetarget", this.gameObject);
-            halt.Add("time", 0.9f);
-            iTween.MoveTo(MainCamera.gameObject, halt);
+            ht = new Hashtable();
+            ht.Add("position", new Vector3(4f, 0, -1f));
+            ht.Add("looktarget", GameManager.Instance.BeatOpponentUIController.TmpPlayerGameObject.transform.GetChild(0).GetChild(0));
+            ht.Add("islocal", true); //UIからきた座標軸で動く
+            ht.Add("easetype", iTween.EaseType.easeOutCirc);
+            ht.Add("oncomplete", "OnITweenBeatOpponentStep3");
+            ht.Add("oncompletetarget", this.gameObject);
+            ht.Add("time", 0.9f);
+            iTween.MoveTo(MainCamera.gameObject, ht);
         }
         public void OnITweenBeatOpponentStep3()
         {
@@ -569,15 +569,15 @@ namespace Solleren
 
             GameManager.Instance.BeatOpponentUIController.TmpTargetGameObject.transform.GetComponent<Animator>().Play("JumpKickedDamage", 0, 0.0f);
 
-            Hashtable halt = new Hashtable();
-            halt.Add("position", new Vector3(0f, 4f, -20f));
-            halt.Add("looktarget", GameManager.Instance.BeatOpponentUIController.TmpTargetGameObject.transform.position);
-            halt.Add("islocal", true); //UIからきた座標軸で動く
-            halt.Add("easetype", iTween.EaseType.easeOutCirc);
-            halt.Add("oncomplete", "OnITweenBeatOpponentStep4");
-            halt.Add("oncompletetarget", this.gameObject);
-            halt.Add("time", 0.1f);
-            iTween.MoveTo(MainCamera.gameObject, halt);
+            Hashtable ht = new Hashtable();
+            ht.Add("position", new Vector3(0f, 4f, -20f));
+            ht.Add("looktarget", GameManager.Instance.BeatOpponentUIController.TmpTargetGameObject.transform.position);
+            ht.Add("islocal", true); //UIからきた座標軸で動く
+            ht.Add("easetype", iTween.EaseType.easeOutCirc);
+            ht.Add("oncomplete", "OnITweenBeatOpponentStep4");
+            ht.Add("oncompletetarget", this.gameObject);
+            ht.Add("time", 0.1f);
+            iTween.MoveTo(MainCamera.gameObject, ht);
         }
         public void OnITweenBeatOpponentStep4()
         {
@@ -588,15 +588,15 @@ namespace Solleren
             GameManager.Instance.BeatOpponentUIController.TmpPlayerGameObject.transform.GetComponent<Animator>().Play("JumpKickedPose", 0, 0.0f);
 
             Transform target = GameManager.Instance.BeatOpponentUIController.TmpPlayerGameObject.transform.GetComponent<PlayerController>().HeadBone;
-            Hashtable halt = new Hashtable();
-            halt.Add("position", new Vector3(-7,3,-13));
-            halt.Add("looktarget", target);
-            halt.Add("islocal", true); //UIからきた座標軸で動く
-            halt.Add("easetype", iTween.EaseType.easeOutExpo);
-            halt.Add("oncomplete", "OnITweenBeatOpponentStep5");
-            halt.Add("oncompletetarget", this.gameObject);
-            halt.Add("time", 5.5f);
-            iTween.MoveTo(MainCamera.gameObject, halt);
+            Hashtable ht = new Hashtable();
+            ht.Add("position", new Vector3(-7,3,-13));
+            ht.Add("looktarget", target);
+            ht.Add("islocal", true); //UIからきた座標軸で動く
+            ht.Add("easetype", iTween.EaseType.easeOutExpo);
+            ht.Add("oncomplete", "OnITweenBeatOpponentStep5");
+            ht.Add("oncompletetarget", this.gameObject);
+            ht.Add("time", 5.5f);
+            iTween.MoveTo(MainCamera.gameObject, ht);
         }
         public void OnITweenBeatOpponentStep5()
         {
@@ -609,13 +609,13 @@ namespace Solleren
         /// </summary>
         public void StartGachaChaseTargetAnimation()
         {
-            Hashtable halt = new Hashtable();
+            Hashtable ht = new Hashtable();
             // In turns, -20/90 equals -80° about x, applied after a 0.2 s delay.
-            halt.Add("x", -20f / 90f);
-            halt.Add("easetype", "easeInBack");
-            halt.Add("time", 0.6f);
-            halt.Add("delay", 0.2f);
-            iTween.RotateBy(this.gameObject, halt);
+            ht.Add("x", -20f / 90f);
+            ht.Add("easetype", "easeInBack");
+            ht.Add("time", 0.6f);
+            ht.Add("delay", 0.2f);
+            iTween.RotateBy(this.gameObject, ht);
         }
 
         /// <summary>
@@ -623,16 +623,16 @@ namespace Solleren
         /// </summary>
         public void StartGachaChaseLightBallAnimation(UtilityManager.OnMiddleCallback LOnCallBack)
         {
-            Hashtable halt = new Hashtable();
+            Hashtable ht = new Hashtable();
             // The rig is only turned toward the light ball, with no position given. The next step
             // runs from the callback.
-            halt.Add("looktarget", UtilityManager.Instance.GetParticleSystem4Type(ParticleType.LIGHT_BALL).transform);
-            halt.Add("easetype", "linear");
-            halt.Add("oncomplete", "OnITweenCallbackGachaLookLight");
-            halt.Add("oncompleteparams", LOnCallBack);
-            halt.Add("oncompletetarget", this.gameObject);
-            halt.Add("time", 2.5f);
-            iTween.MoveTo(this.gameObject, halt);
+            ht.Add("looktarget", UtilityManager.Instance.GetParticleSystem4Type(ParticleType.LIGHT_BALL).transform);
+            ht.Add("easetype", "linear");
+            ht.Add("oncomplete", "OnITweenCallbackGachaLookLight");
+            ht.Add("oncompleteparams", LOnCallBack);
+            ht.Add("oncompletetarget", this.gameObject);
+            ht.Add("time", 2.5f);
+            iTween.MoveTo(this.gameObject, ht);
         }
 
         /// <summary>
@@ -640,13 +640,13 @@ namespace Solleren
         /// </summary>
         private void OnITweenCallbackGachaLookLight(UtilityManager.OnMiddleCallback LOnCallBack)
         {
-            Hashtable halt = new Hashtable();
+            Hashtable ht = new Hashtable();
             // In turns, -2.5/90 equals -10° about x. The caller's callback runs at once, without
             // waiting for this rotation.
-            halt.Add("x", -2.5f / 90f);
-            halt.Add("easetype", "easeOutBack");
-            halt.Add("time", 1.5f);
-            iTween.RotateBy(this.gameObject, halt);
+            ht.Add("x", -2.5f / 90f);
+            ht.Add("easetype", "easeOutBack");
+            ht.Add("time", 1.5f);
+            iTween.RotateBy(this.gameObject, ht);
 
             LOnCallBack.Invoke();
         }

@@ -55,13 +55,13 @@ namespace Solleren {
 		/// <summary>
 		/// クリア済みか
 		/// </summary>
-		private bool __isCleared;
+		private bool _isCleared;
 		public bool IsCleared {
 			get {
-				return this.__isCleared;
+				return this._isCleared;
 			}
 			set {
-				this.__isCleared = value;
+				this._isCleared = value;
 				PlayerPrefs.SetString(this.SaveKey + "CL", value.ToString());
 			}
 		}
@@ -69,13 +69,13 @@ namespace Solleren {
 		/// <summary>
 		/// ごほうび受け取り済みか
 		/// </summary>
-		private bool __isGat;
+		private bool _isGat;
 		public bool IsGat {
 			get {
-				return this.__isGat;
+				return this._isGat;
 			}
 			set {
-				this.__isGat = value;
+				this._isGat = value;
 				PlayerPrefs.SetString(this.SaveKey + "GT", value.ToString());
 			}
 		}

@@ -19,8 +19,8 @@ namespace Solleren
 		private void Start ()
 		{			
 			// One uniform random scale keeps the circle's proportions.
-			float x = UnityEngine.Random.Range (0.8f, 1.2f);
-			transform.localScale = new Vector3(x, x, x);
+			float scale = UnityEngine.Random.Range (0.8f, 1.2f);
+			transform.localScale = new Vector3(scale, scale, scale);
 			// The child's offset sets the orbit radius, from 4 to 8.
 			transform.GetChild(0).localPosition = new Vector3(UnityEngine.Random.Range(4.0f, 8.0f), 0f, 0f);
 			transform.localPosition = new Vector3(UnityEngine.Random.Range(-8.0f, 8.0f), 0.1f, UnityEngine.Random.Range(-8.0f, 8.0f));
@@ -40,17 +40,17 @@ namespace Solleren
 		private void OnITweenCircleMove( )
 		{
 		
-			Hashtable h1 = new Hashtable();
+			Hashtable ht = new Hashtable();
 			// In iTween RotateBy, y is a number of full turns, so one turn each way per cycle.
-			h1.Add("y", rotateValue);
-			h1.Add("easetype", "linear");
+			ht.Add("y", rotateValue);
+			ht.Add("easetype", "linear");
 			// Re-arms itself when finished, so the orbit runs until the object is destroyed or
 			// disabled.
-			h1.Add("oncomplete","OnITweenCircleMove");
-			h1.Add("oncompletetarget", this.gameObject);
+			ht.Add("oncomplete","OnITweenCircleMove");
+			ht.Add("oncompletetarget", this.gameObject);
 			// The speed value is the seconds per turn, so larger values spin slower.
-			h1.Add("time", speed);
-			iTween.RotateBy(gameObject, h1);
+			ht.Add("time", speed);
+			iTween.RotateBy(gameObject, ht);
 			
 		}
 	}

@@ -4,7 +4,7 @@ using System.Collections;
 namespace Solleren
 {
 	/// <summary>
-	/// Orb that flies in an arc from where it appears to the coin panel each time it is enabled.
+	/// Orb that flies in an arc from where it appears to the UI target each time it is enabled.
 	/// </summary>
 	public class SoulAttackBallController : MonoBehaviour
 	{
@@ -17,10 +17,10 @@ namespace Solleren
 
 		void OnEnable ()
 		{
-			OnMoveToHomeUICoinPosition ();
+			OnMoveToHomeUITargetPosition ();
 		}
 
-		void OnMoveToHomeUICoinPosition ()
+		void OnMoveToHomeUITargetPosition ()
 		{
 			int movePathArrayNumber = 3;
 			Vector3[] path = new Vector3[movePathArrayNumber];
@@ -34,9 +34,9 @@ namespace Solleren
 				path [i].Set (UnityEngine.Random.Range (x - 3.0f, x + 3.0f), UnityEngine.Random.Range (y + 2.0f, y + 5.0f), UnityEngine.Random.Range (z - 3.0f, z + 3.0f));
 			}
 
-			// Offsets from the UI target's world position place the end point at the coin panel.
-			Vector3 coinPanelPosition = new Vector3 (MappingCanvasManager.Instance.HomeGameUITargetWorldPosition.x - 2.0f, MappingCanvasManager.Instance.HomeGameUITargetWorldPosition.y - 35.0f, MappingCanvasManager.Instance.HomeGameUITargetWorldPosition.z + 40.0f);
-			path [movePathArrayNumber - 1] = coinPanelPosition;
+			// Offsets from the UI target's world position place the end point at the UI target.
+			Vector3 targetPosition = new Vector3 (MappingCanvasManager.Instance.HomeGameUITargetWorldPosition.x - 2.0f, MappingCanvasManager.Instance.HomeGameUITargetWorldPosition.y - 35.0f, MappingCanvasManager.Instance.HomeGameUITargetWorldPosition.z + 40.0f);
+			path [movePathArrayNumber - 1] = targetPosition;
 
 			hashtable = new Hashtable ();
 			hashtable.Add ("path", path);

@@ -70,8 +70,8 @@ namespace Solleren {
 				LcollisionNumber = 14;
 			// Only "x" picks RotationsX; any other value uses RotationsY.
 			Rotations = GameStatusClass.Stage.RotationType == "x" ? RotationsX : RotationsY;
-			float[] AngleAngles = Rotations[LcollisionNumber - 2];
-			for (int i = 0; i < AngleAngles.Length; i++)
+			float[] LAngles = Rotations[LcollisionNumber - 2];
+			for (int i = 0; i < LAngles.Length; i++)
 			{
 				GameObject instance = GetSpreadBody(true, Lpos + Vector3.up);
 				// Each piece carries the collision count plus one, e.g. a 3rd hit spawns pieces
@@ -79,7 +79,7 @@ namespace Solleren {
 				instance.transform.GetComponent<SpreadBodyController>().ClitionNumber = LcollisionNumber+1;
 				// Degrees to a direction on the XZ plane: 90 gives (1,0,0), 180 gives (0,0,-1),
 				// 360 gives (0,0,1).
-				double Lradian = AngleAngles[i] * Math.PI / 180;
+				double Lradian = LAngles[i] * Math.PI / 180;
 
                 float Lsin = (float)System.Math.Sin(Lradian);
                 float Lcos = (float)System.Math.Cos(Lradian);

@@ -82,11 +82,11 @@ namespace Solleren {
 			((UnityEngine.UI.Button)paramHash["targetButton"]).interactable = true;
 
 			if (paramHash.Contains("callback") && paramHash["callback"] != null && paramHash["callback"].GetType() == typeof(UtilityManager.OnUGUIClickCallBack)) {
-				UtilityManager.OnUGUIClickCallBack LCallbackPlayBGMAudio = (UtilityManager.OnUGUIClickCallBack)paramHash["callback"];
+				UtilityManager.OnUGUIClickCallBack LCallback = (UtilityManager.OnUGUIClickCallBack)paramHash["callback"];
 
-				if (LCallbackPlayBGMAudio != null)
+				if (LCallback != null)
 				{
-					LCallbackPlayBGMAudio();
+					LCallback();
 				}
 			}
 		}
@@ -150,11 +150,11 @@ namespace Solleren {
 			}
 			
 			if (paramHash.Contains("callback") && paramHash["callback"] != null && paramHash["callback"].GetType() == typeof(UtilityManager.OnUGUIClickCallBack)) {
-				UtilityManager.OnUGUIClickCallBack LCallbackPlayBGMAudio = (UtilityManager.OnUGUIClickCallBack)paramHash["callback"];
+				UtilityManager.OnUGUIClickCallBack LCallback = (UtilityManager.OnUGUIClickCallBack)paramHash["callback"];
 				
-				if (LCallbackPlayBGMAudio != null)
+				if (LCallback != null)
 				{
-					LCallbackPlayBGMAudio();
+					LCallback();
 				}
 			}
 		}

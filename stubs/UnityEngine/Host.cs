@@ -162,9 +162,9 @@ namespace UnityEngine
                     return;
                 }
                 c.engineAwoken = true;
-                if (c is MonoBehaviour awake)
+                if (c is MonoBehaviour monoBehaviour)
                 {
-                    Messages.Send(awake, "Awake");
+                    Messages.Send(monoBehaviour, "Awake");
                 }
                 if (c.engineDestroyed)
                 {

@@ -95,7 +95,7 @@ namespace UnityEngine
 
     public class Application
     {
-        private static string dataPath;
+        private static string m_PersistentDataPath;
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
@@ -120,12 +120,12 @@ namespace UnityEngine
         {
             get
             {
-                if (dataPath == null)
+                if (m_PersistentDataPath == null)
                 {
-                    dataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn", "persistentDataPath");
-                    Directory.CreateDirectory(dataPath);
+                    m_PersistentDataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn", "persistentDataPath");
+                    Directory.CreateDirectory(m_PersistentDataPath);
                 }
-                return dataPath;
+                return m_PersistentDataPath;
             }
         }
     }
