@@ -27,7 +27,6 @@ namespace Solleren
 		}
 
 		private void OnMoveToHomeUICrystalPosition() {
-			hashtable = new Hashtable ();
 			// Same offsets as the coin except z, which is 44 here; the flight takes 0.5 s with
 			// ease-in.
 			Vector3 target = new Vector3 (MappingCanvasManager.Instance.HomeGameUICrystalIconWorldPosition.x + 4.2f, MappingCanvasManager.Instance.HomeGameUICrystalIconWorldPosition.y - 37.0f, MappingCanvasManager.Instance.HomeGameUICrystalIconWorldPosition.z + 44.0f);

@@ -26,7 +26,7 @@ namespace Solleren
 		/// Static, so the speed is shared by every PlayerController instance and survives disabling
 		/// and re-enabling.
 		/// </summary>
-		private static float __forwardSpeed = 0f;
+		private static float _forwardSpeed = 0f;
 
 		private void Awake()
 		{
@@ -81,12 +81,9 @@ namespace Solleren
 					if (PlayerManager.Instance.ActivePlayerClass.SpecialType != "rush") {
 						IsRunAble = false;
 						// Keeps the player's own z and snaps only x and y to the target.
-						Vector3 _targetPos = new Vector3(col.transform.position.x, col.transform.position.y, transform.position.z);
-						transform.position = _targetPos;
-						float z = col.transform.eulerAngles.y;
+						transform.position = new Vector3(col.transform.position.x, col.transform.position.y, transform.position.z);
 						// Turns to face the opposite way from the target's yaw.
-						Vector3 _targetRotation = new Vector3(col.transform.eulerAngles.x, z - 180f, col.gameObject.transform.eulerAngles.z);
-						transform.eulerAngles = _targetRotation;
+						transform.eulerAngles = new Vector3(col.transform.eulerAngles.x, col.transform.eulerAngles.y - 180f, col.gameObject.transform.eulerAngles.z);
 						PlayAnim("Attack");
 					}
 				}
@@ -138,17 +135,17 @@ namespace Solleren
 			{
 				// A stored value of zero or below counts as unset and is recomputed from the
 				// active class's speed.
-				if( __forwardSpeed <= 0f )
+				if( _forwardSpeed <= 0f )
 				{
-					__forwardSpeed = PlayerManager._CharacterSpeed[PlayerManager.Instance.ActivePlayerClass.Speed];
+					_forwardSpeed = PlayerManager._CharacterSpeed[PlayerManager.Instance.ActivePlayerClass.Speed];
 				}
-				return __forwardSpeed;
+				return _forwardSpeed;
 			}
 			set
 			{
 				// The assigned value is a multiplier on the class speed, not an absolute speed;
 				// 1.5 on a class speed of 10 gives 15.
-				__forwardSpeed = value * PlayerManager._CharacterSpeed[PlayerManager.Instance.ActivePlayerClass.Speed];
+				_forwardSpeed = value * PlayerManager._CharacterSpeed[PlayerManager.Instance.ActivePlayerClass.Speed];
 			}
 		}
 		public bool IsLaunch
@@ -222,13 +219,13 @@ namespace Solleren
 		private void OnAnimationHenshinJumpStart() {
 			SoundManager.Instance.PlayEffect(EffectType.GACHA_1, true, 1.0f);
 			
-			Hashtable h1 = new Hashtable();
-			h1.Add("easetype", "easeInCubic");
+			Hashtable ht = new Hashtable();
+			ht.Add("easetype", "easeInCubic");
 			// Rises 60 units above the current local position over one second.
-			h1.Add("position", Vector3.up * 60.0f + transform.localPosition);
-			h1.Add("time", 1.0f);
+			ht.Add("position", Vector3.up * 60.0f + transform.localPosition);
+			ht.Add("time", 1.0f);
 
-			iTween.MoveTo(gameObject, h1);
+			iTween.MoveTo(gameObject, ht);
 
 			CameraManager.Instance.StartGachaChaseTargetAnimation();
 		}
@@ -293,16 +290,16 @@ namespace Solleren
 			// When already in place the tween is skipped and the arrival state is applied at once.
 			if( IsSetposition == false ) {
 
-				Hashtable h1 = new Hashtable();
-				h1.Add("position", GameStatusClass.Stage.Position + PlayerManager.SetPositionPlus);
-				h1.Add("looktarget", GameStatusClass.Stage.Position + PlayerManager.SetPositionPlus);
-				h1.Add("easetype", "linear");
+				Hashtable ht = new Hashtable();
+				ht.Add("position", GameStatusClass.Stage.Position + PlayerManager.SetPositionPlus);
+				ht.Add("looktarget", GameStatusClass.Stage.Position + PlayerManager.SetPositionPlus);
+				ht.Add("easetype", "linear");
 				// iTween sends this callback to the game object by name, so renaming the method
 				// breaks arrival.
-				h1.Add("oncomplete","OnITweenCallbackMoveToSetposition");
-				h1.Add("oncompletetarget", this.gameObject);
-				h1.Add("time", 1f);
-				iTween.MoveTo(gameObject, h1);				
+				ht.Add("oncomplete","OnITweenCallbackMoveToSetposition");
+				ht.Add("oncompletetarget", this.gameObject);
+				ht.Add("time", 1f);
+				iTween.MoveTo(gameObject, ht);				
 			} else {
 				OnITweenCallbackMoveToSetposition();
 			}
@@ -328,14 +325,14 @@ namespace Solleren
 			{
 				PlayAnim ("Run");
 				
-				Hashtable h1 = new Hashtable();
-				h1.Add("position", GameStatusClass.Stage.Position + PlayerManager.ResponePosiPlus);
-				h1.Add("looktarget", GameStatusClass.Stage.Position + PlayerManager.ResponePosiPlus);
-				h1.Add("easetype", "linear");
-				h1.Add("oncomplete","OnITweenCallbackMoveToDefposition");
-				h1.Add("oncompletetarget", this.gameObject);
-				h1.Add("time", 1f);
-				iTween.MoveTo(gameObject, h1);
+				Hashtable ht = new Hashtable();
+				ht.Add("position", GameStatusClass.Stage.Position + PlayerManager.ResponePosiPlus);
+				ht.Add("looktarget", GameStatusClass.Stage.Position + PlayerManager.ResponePosiPlus);
+				ht.Add("easetype", "linear");
+				ht.Add("oncomplete","OnITweenCallbackMoveToDefposition");
+				ht.Add("oncompletetarget", this.gameObject);
+				ht.Add("time", 1f);
+				iTween.MoveTo(gameObject, ht);
 			}
 		}
 		

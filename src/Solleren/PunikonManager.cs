@@ -123,8 +123,7 @@ namespace Solleren
 
 			// Local offset of MBone from the pad centre. Y is flipped relative to screen
 			// coordinates.
-			Vector3 newPos = new Vector3(data.position.x - m_PunikonPosV3.x, m_PunikonPosV3.y - data.position.y, m_PunikonPosV3.z);
-			MBone.localPosition = newPos;
+			MBone.localPosition = new Vector3(data.position.x - m_PunikonPosV3.x, m_PunikonPosV3.y - data.position.y, m_PunikonPosV3.z);
 			MBone.localRotation = Quaternion.Euler(new Vector3(PunikonRotate, 270, 270));
 
 			// Span is the larger of the two axis distances, not the diagonal. On release it
@@ -132,8 +131,7 @@ namespace Solleren
 			DragSpan = (forward > withs) ? forward : withs;
 
 			// Only this value goes to the player. PunikonRotate only turns the pad bones.
-			var resRotate = isRight ? (angle - 90f) : (90 - angle);
-			PlayerManager.Instance.SetPlayerLunchRotate(resRotate);
+			PlayerManager.Instance.SetPlayerLunchRotate(isRight ? (angle - 90f) : (90 - angle));
 		}
 
 
@@ -256,7 +254,7 @@ namespace Solleren
 				hashtable.Add("oncomplete", "ITweenPunikonFusionBone3");
 				hashtable.Add("oncompletetarget", gameObject);
 				// The path moves SBone, the bone the pad fused into, not MBone.
-				iTween.MoveTo((param["transformTo"] as Transform).gameObject, hashtable);
+				iTween.MoveTo(transformTo.gameObject, hashtable);
 			}
 		}
 

@@ -28,8 +28,7 @@ namespace Solleren
             float width = currentActivity.Call<float>("px2Dip", (float)Screen.width);
             float height = currentActivity.Call<float>("px2Dip", (float)Screen.height);
 
-            float[] widthAndHeight = { width, height };
-            return widthAndHeight;
+            return new float[] { width, height };
         }
     }
 }
