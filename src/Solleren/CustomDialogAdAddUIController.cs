@@ -90,10 +90,9 @@ namespace Solleren
 				// it again.
 				IsReviewPause = false;	//ミッション対象へ戻す
 
-				// Ticks are 100 ns units, so dividing by 10,000,000 gives whole seconds; a gap of
-				// 15,000,000,000 ticks is 1500 seconds. The difference is truncated toward zero,
-				// so 14.9 seconds counts as 14 and fails the check.
-				int pauseSpanTime	=  (int)( (GameManager.Instance.GetNistDateTime().Ticks - GameManager.Instance.OnPauseTime ) / 10000000);
+				// Ticks divided by TicksPerSecond gives whole seconds. The difference is truncated
+				// toward zero, so 14.9 seconds counts as 14 and fails the check.
+				int pauseSpanTime	=  (int)( (GameManager.Instance.GetNistDateTime().Ticks - GameManager.Instance.OnPauseTime ) / System.TimeSpan.TicksPerSecond);
 				if( pauseSpanTime >= 15 ){	//15秒以上
 					//レビューコンプリート処理
 					MissionManager.Instance.Mission.NormalMissionDictionary[ "mReview" ].IsCleared = true;		//クリアへ
@@ -290,10 +289,9 @@ namespace Solleren
 			iTween.Stop(m_text1.gameObject, false);
 
 
-			// FeverValue is treated as filling toward 400. Example: FeverValue 310 leaves 90
-			// points, and 90 * 0.1125 is 10.125, which truncates to 10. If FeverValue is above
-			// 400, both numbers go negative.
-			int nokori			= (int)(400.0f - GameStatusClass.FeverValue);
+			// FeverValue fills toward FEVER_MAX. Example: FeverValue 310 leaves 90
+			// points, and 90 * 0.1125 is 10.125, which truncates to 10.
+			int nokori			= (int)(GameStatusClass.FEVER_MAX - GameStatusClass.FeverValue);
 			int nokoriSeconds	= (int)(nokori * 0.1125f);
 
 			m_text1.color		= Color.clear;
@@ -321,9 +319,8 @@ namespace Solleren
 			CommonITweenButtonFadeIn( m_button1 , 0.5f , 3.0f , "OnITweenFeverEmptyCompleteButtonFadeIn" );
 
 			// The countdown length is the remaining points times FeverCureOnSecond. Example: 90
-			// points at 0.5 gives a 45-second tween. This uses FeverCureOnSecond, not the 0.1125
-			// factor used for the first label, so the two can disagree.
-			float delayTime	= (400.0f - GameStatusClass.FeverValue) * GameStatusClass.FeverCureOnSecond;
+			// points at 6.75 s gives a 607.5-second tween, the 0.1125 minutes a point of the first label.
+			float delayTime	= (GameStatusClass.FEVER_MAX - GameStatusClass.FeverValue) * GameStatusClass.FeverCureOnSecond;
 			//カウントダウンタイマーを表示
 			iTween.ValueTo(m_text1.gameObject, new Hashtable(){	
 				{"from",				(int)( delayTime + 3.0f )},	//表示遅延時間分を加算
@@ -346,8 +343,7 @@ namespace Solleren
 			string MM		=  string.Format( "{0:00}" , (newValue/60)%60 );
 			string SS		=  string.Format( "{0:00}" , newValue%60 );
 
-			// This turns the seconds left back into points left. If FeverCureOnSecond is zero,
-			// this integer division throws.
+			// This turns the seconds left back into points left.
 			int nokori					= (int)(newValue / GameStatusClass.FeverCureOnSecond);
 			m_text2.text			= "残り『 " + MM + ":" + SS + " 』分";
 			m_text3.text			= "( Comboでも回復するよ!! 残り『 " + nokori.ToString() + " 』回 )";

@@ -81,7 +81,7 @@ namespace Solleren
 		{
 			// Screen goes black over 0.25 s; the scene swaps at the midpoint and targets start on
 			// completion.
-			UtilityManager.Instance.StartFadeBlackGUIScreen(0.25f, 1f, SetMiddleCleanUI, SetCompleteOnCustomEnable);
+			UtilityManager.Instance.StartFadeBlackGUIScreen(CanvasManager.MIDDLE_FADE_SPEED, 1f, SetMiddleCleanUI, SetCompleteOnCustomEnable);
 		}
 
 		private void SetMiddleCleanUI()

@@ -41,7 +41,7 @@ namespace Solleren
 
 		public void OnCallBackCharacterDialog()
 		{
-			UtilityManager.Instance.StartFadeBlackGUIScreen(0.5f, 1f, SetMiddleGachaReturnStoreEvent, null);
+			UtilityManager.Instance.StartFadeBlackGUIScreen(CanvasManager.FADE_SPEED, 1f, SetMiddleGachaReturnStoreEvent, null);
 		}
 
 		public void OnCustomEnable()

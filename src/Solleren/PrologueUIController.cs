@@ -73,7 +73,7 @@ namespace Solleren {
 					CameraManager.Instance.StopITweenOfCamera();
 
 					//FadeInOut.
-					UtilityManager.Instance.StartFadeBlackGUIScreen(0.5f, 1f, SetMiddleSwitchBackgroundColor, SetCompleteSwitchBackgroundColor);
+					UtilityManager.Instance.StartFadeBlackGUIScreen(CanvasManager.FADE_SPEED, 1f, SetMiddleSwitchBackgroundColor, SetCompleteSwitchBackgroundColor);
 				} else {
 					SetDrowText();
 				}

@@ -86,7 +86,7 @@ namespace Solleren{
 		/// Fades to black, then SwitchNextUI tears down nodes and moves to the next event.
 		/// </summary>
 		public void OnInVisible(){
-			UtilityManager.Instance.StartFadeBlackGUIScreen (0.5f , 1f, SwitchNextUI);
+			UtilityManager.Instance.StartFadeBlackGUIScreen (CanvasManager.FADE_SPEED, 1f, SwitchNextUI);
 		}
 
 
@@ -217,7 +217,7 @@ namespace Solleren{
 		}
 
 		public void CallAnimaitonSelectPoseComplete(){
-			UtilityManager.Instance.StartFadeBlackGUIScreen (0.5f, 1f, SwitchNextUI);
+			UtilityManager.Instance.StartFadeBlackGUIScreen (CanvasManager.FADE_SPEED, 1f, SwitchNextUI);
 		}
 
 		private void RemoveCharacterNodes(){

@@ -370,7 +370,7 @@ namespace Solleren
                     SwitchTriangleEnable(false);
                     // The middle callback swaps panels while the screen is black. The complete
                     // callback starts the text.
-                    UtilityManager.Instance.StartFadeBlackGUIScreen(0.5f, 1f, SetMiddleSwitchPrologueTalkUI, SetCompleteSwitchPrologueTalkUI);
+                    UtilityManager.Instance.StartFadeBlackGUIScreen(CanvasManager.FADE_SPEED, 1f, SetMiddleSwitchPrologueTalkUI, SetCompleteSwitchPrologueTalkUI);
                     return true;
                 }
                 else if (LUITag == TARGET || LUITag == ALONE)
@@ -386,7 +386,7 @@ namespace Solleren
 						SoundManager.Instance.PlayMusic(MusicType.TALK_1);
 						NextButton.interactable = false;
                         SwitchTriangleEnable(false);
-                        UtilityManager.Instance.StartFadeBlackGUIScreen(0.5f, 1f, SetMiddleSwitchAloneTalkUI, SetCompleteSwitchAloneTalkUI);
+                        UtilityManager.Instance.StartFadeBlackGUIScreen(CanvasManager.FADE_SPEED, 1f, SetMiddleSwitchAloneTalkUI, SetCompleteSwitchAloneTalkUI);
                         return true;
                     }
                 }

@@ -31,7 +31,7 @@ namespace Solleren
 
             GameManager.Instance.StartCoroutine(UtilityManager.Instance.CustomInvoke(() =>
             {
-                UtilityManager.Instance.StartFadeBlackGUIScreen(0.5f, 1f, SetHomeGameEvent, null);
+                UtilityManager.Instance.StartFadeBlackGUIScreen(CanvasManager.FADE_SPEED, 1f, SetHomeGameEvent, null);
             }, WAIT_FOR_LOAD_DATA_SECOND));
         }
 

@@ -4,7 +4,7 @@ using static Tests.Game.GameHost;
 namespace Tests.Game
 {
     /// <summary>
-    /// Job 14: the fever gauge, its tutorial, the fever button and the fever run.
+    /// The fever gauge, its tutorial, the fever button and the fever run.
     /// </summary>
     [Collection("Scene")]
     public class FeverTests
@@ -36,7 +36,7 @@ namespace Tests.Game
         {
             Scene scene = AtHome();
             Assert.Equal("HOME_GAME 1 Skybox/Stage 0.3-1 False,True", State(scene));
-            scene.Call("Solleren.GameStatusClass", "FeverValue", 400f);
+            scene.Call("Solleren.GameStatusClass", "FeverValue", Solleren.GameStatusClass.FEVER_MAX);
             string output = scene.Play("wait 5\nlook " + Dialog + "TutorialFever\ntap " + Dialog + "TutorialFever/TutorialFever3\nwait 1\n"
                 + "tap " + Hud + "FeverButton\nwait 3.5\nlook " + Hud);
             Assert.Contains("TutorialFever2: フィーバーがたまりました！", string.Join("\n", GameHost.After(output, "look " + Dialog)));
@@ -58,7 +58,7 @@ namespace Tests.Game
             Assert.Equal("HOME_GAME 1 Skybox/Stage 0.3-1 False,True", State(scene));
             Assert.Null(Find(scene, "CanvasManager/MiddleLevel/FeverUI"));
 
-            scene.Call("Solleren.GameStatusClass", "FeverValue", 400f);
+            scene.Call("Solleren.GameStatusClass", "FeverValue", Solleren.GameStatusClass.FEVER_MAX);
             Assert.DoesNotContain(GameHost.After(scene.Play("wait 5\nlook " + Dialog), "look"), line => line.Contains("TutorialFever"));
         }
 
@@ -66,7 +66,7 @@ namespace Tests.Game
         public void FeverButtonWithoutAFullGaugeOrWithANextStagePending()
         {
             Scene scene = AtHome();
-            scene.Call("Solleren.GameStatusClass", "FeverValue", 400f);
+            scene.Call("Solleren.GameStatusClass", "FeverValue", Solleren.GameStatusClass.FEVER_MAX);
             scene.Call("Solleren.OneTimeClass", "IsEndedTutorialFever", true);
             scene.Call(scene.Call(scene.Call("Solleren.GameManager", "Instance"), "HomeGameUIController"), "IsNextStage", true);
             scene.Play("tap " + Hud + "FeverButton\nwait 2.2");
@@ -80,7 +80,7 @@ namespace Tests.Game
         public void FeverEndsOnlyWhileFever()
         {
             Scene scene = AtHome();
-            scene.Call("Solleren.GameStatusClass", "FeverValue", 400f);
+            scene.Call("Solleren.GameStatusClass", "FeverValue", Solleren.GameStatusClass.FEVER_MAX);
             scene.Call("Solleren.OneTimeClass", "IsEndedTutorialFever", true);
             scene.Play("tap " + Hud + "FeverButton\nwait 3.5\ntap " + Hud + "StoreButton\nwait 14");
             Assert.Equal("STORE", Event(scene));

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// Job 17: the scene helpers on their objects, and the rules of the rotation and texture scrolling helpers.
+    /// The scene helpers on their objects, and the rules of the rotation and texture scrolling helpers.
     /// </summary>
     [Collection("Scene")]
     public class SceneHelperTests
@@ -75,7 +75,7 @@ namespace Tests.Game
             var scene = new Scene();
             scene.Start();
             object material = Activator.CreateInstance(scene.Type("UnityEngine.Material"), scene.Call("UnityEngine.Shader", "Find", "Sea"));
-            object offset = Enum.ToObject(scene.Type("Solleren.MaterialAnimationController+MaterialAnimationEventType"), 1);
+            object offset = scene.Enum("Solleren.MaterialAnimationController+MaterialAnimationEventType", "OFFSET");
             Helper(scene, "Solleren.MaterialAnimationController", "RotateTime", 0f, "AddOffSetX", 0.3f, "AddOffSetY", 0.25f,
                 "SelectMaterial", material, "SelectPropertyName", "_MainTex", "SelectMaterialAnimationEventType", offset);
             Helper(scene, "Solleren.MaterialAnimationController", "RotateTime", 0f, "AddOffSetX", 0.3f, "SelectMaterial", material,
