@@ -7,13 +7,13 @@ using static Tests.Game.StoreTests;
 namespace Tests.Game
 {
     /// <summary>
-    /// Job 13: the custom dialogs (CustomDialogAdAddUIController).
+    /// The custom dialogs (CustomDialogAdAddUIController).
     /// </summary>
     [Collection("Scene")]
     public class CustomDialogTests
     {
         [Fact]
-        public void Job13_DialogsOpenFadeInAndLeadHome()
+        public void DialogsOpenFadeInAndLeadHome()
         {
             string output = GameHost.Run(Home.Script.Replace("wait 13.5\n", "wait 13.5\nlook " + Dialog + "PunikonHowTo\n") + "look " + Hud + "FeverButton\n" +
                 "tap " + Hud + "FeverButton\nwait 1.2\nlook " + Dialog + "FeverEmpty\nwait 3.5\nlook " + Dialog + "FeverEmpty/FeverEmpty4\n" +

@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// The rules the jobs rest on, on the game's own classes in this process (no scene is loaded here).
+    /// The game's rules, on its own classes in this process (no scene is loaded here).
     /// </summary>
     [Collection("Scene")]
     public class GameRuleTests

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// Job 15: the mission list, receiving a crystal and a character present, return home.
+    /// The mission list, receiving a crystal and a character present, return home.
     /// </summary>
     [Collection("Scene")]
     public class MissionTests

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// Job 18: one-time tutorials and the ad-hide purchase.
+    /// One-time tutorials and the ad-hide purchase.
     /// </summary>
     [Collection("Scene")]
     public class SavedFlagTests

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// Job 16: music per event with fades, the same music left playing, effects and the button sound.
+    /// Music per event with fades, the same music left playing, effects and the button sound.
     /// </summary>
     [Collection("Scene")]
     public class SoundTests

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests.Game
 {
     /// <summary>
-    /// Jobs 1-4: the first start, the stage talk, player select and the target intro, and the rules under them.
+    /// The first start, the stage talk, player select and the target intro, and the rules under them.
     /// </summary>
     [Collection("Scene")]
     public class StartTests
@@ -14,7 +14,7 @@ namespace Tests.Game
         const string ToSelect = "wait 5\n" + TapNext + "wait 5\n" + TapNext + "wait 6\n" + TapNext + "wait 3\n";
 
         [Fact]
-        public void Job1_FirstStartFadesIntoTheTutorialTalk()
+        public void FirstStartFadesIntoTheTutorialTalk()
         {
             string[] output = GameHost.Run("wait 0.3\nlook " + Talk + "\nwait 5\nlook " + Talk + "\n").Split("> wait 5");
             Assert.DoesNotContain("TalkUIText", output[0]);
@@ -22,7 +22,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void Job2_MessagesTypeOutSwitchPanelsWithTheirMusicAndLeadToPlayerSelect()
+        public void MessagesTypeOutSwitchPanelsWithTheirMusicAndLeadToPlayerSelect()
         {
             var scene = new Scene();
             scene.Call("Solleren.GameStatusClass", "ClearCount", 1);
@@ -70,7 +70,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void Job3_SelectPreviewsOwnedShakesUnownedAndStartsTheTargetIntro()
+        public void SelectPreviewsOwnedShakesUnownedAndStartsTheTargetIntro()
         {
             string output = GameHost.Run(ToSelect + "look " + Select + "\ntap " + Select + "/Horizontal3DNodesParent/p02/Button\n" +
                 "look " + Select + "/Horizontal3DNodesParent\ntap " + Select + "/SelectButton\nwait 2.5\nlook CanvasManager/MiddleLevel\n");
@@ -81,7 +81,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void Job1And4_ADoneTutorialOpensTheTargetIntroWhichFadesHomeAfterThreeSeconds()
+        public void ADoneTutorialOpensTheTargetIntroWhichFadesHomeAfterThreeSeconds()
         {
             var scene = new Scene();
             scene.Call("Solleren.OneTimeClass", "IsEndedTutorialTalk", true);

@@ -7,7 +7,7 @@ using static Tests.Game.GameHost;
 namespace Tests.Game
 {
     /// <summary>
-    /// Jobs 9 to 12: the store, the purchase screen, the gacha info and the gacha.
+    /// The store, the purchase screen, the gacha info and the gacha.
     /// </summary>
     [Collection("Scene")]
     public class StoreTests
@@ -23,7 +23,7 @@ namespace Tests.Game
             lines.FirstOrDefault(l => l.StartsWith("text " + path + ": "))?.Substring(path.Length + 7);
 
         [Fact]
-        public void Job9_StoreShowsTheDataAndBuysWithWhatIsOwned()
+        public void StoreShowsTheDataAndBuysWithWhatIsOwned()
         {
             string output = GameHost.Run(Store + "look " + S + "\ntap " + S + "AttackPowerByCoinButton\nwait 0.2\nlook " + S + "AttackPowerByCoinButton\n" +
                 "wait 1\nlook " + S + "AttackPowerLevelByCoinText\ntap " + S + "AttackPowerByCrystalButton\nwait 1.2\nlook " + P + "\nanswer no\n" +
@@ -53,7 +53,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void Job10_PurchaseListsThePacksAndTheMarketAnswersUnpaid()
+        public void PurchaseListsThePacksAndTheMarketAnswersUnpaid()
         {
             // Entered as a gacha without crystals offers it (yes).
             string output = GameHost.Run(Store + "tap " + S + "GachaByCrystalButton\nwait 1.2\nanswer yes\nwait 1.5\nlook " + P + "\n" +
@@ -72,7 +72,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void Job11_GachaInfoBonusIsGivenOnce()
+        public void GachaInfoBonusIsGivenOnce()
         {
             string output = GameHost.Run(Store + "tap " + S + "GachaInfoButton\nwait 1.5\nlook " + Info + "\ntap " + Info + "BonusButton\nwait 1\n" +
                 "answer yes\nwait 0.5\nlook CanvasManager/TopLevel\nlook " + S + "HeaderCrystalCountText\ntap " + Info + "ReturnButton\nwait 1.5\n" +
@@ -87,7 +87,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void Job12_GachaDrawsANewCharacterAndReturnsToTheStore()
+        public void GachaDrawsANewCharacterAndReturnsToTheStore()
         {
             const string NewCharacter = "CanvasManager/TopLevel/CustomDialogAdAddUI/ContentParent/Contents/NewCharacter/NewCharacter";
             string output = GameHost.Run(Store + Bonus + "tap " + Info + "ReturnButton\nwait 1.5\ntap " + S + "GachaByCrystalButton\nwait 9\n" +

@@ -34,7 +34,7 @@ namespace Tests.Tracking
             "\",\"es\": \"\",\"ee\": \"\",\"ecy\": \"\",\"ei1\": \"\",\"ei2\": \"\"" + numbers + "}";
 
         [Fact]
-        public void Job19_PlainCallsAreForwarded()
+        public void PlainCallsAreForwarded()
         {
             Assert.Equal(new[] { "InitializeTracker: key", "SetTrackingMode: 1", "OpenedApp", "StartSession",
                     "PageView: app://top", "SearchedItems: red", "OptOutTracking", "EndSession" },
@@ -43,7 +43,7 @@ namespace Tests.Tracking
         }
 
         [Fact]
-        public void Job20_DisplayedItemsLogsItemArray()
+        public void DisplayedItemsLogsItemArray()
         {
             var items = new List<Item> {
                 new Item.Builder().SetCode("a1").SetStock(5).SetQuantity(2).SetCostPrice(1).SetUnitPrice(1.5).SetAmountPrice(3).Build(),
@@ -61,7 +61,7 @@ namespace Tests.Tracking
         }
 
         [Fact]
-        public void Job21_MemberEventsLogMemberJson()
+        public void MemberEventsLogMemberJson()
         {
             var member = new Member.Builder().SetSex(Member.Sex.Female).SetGeneration(Member.Generation.Thirties)
                 .SetBirthTime(19900101).SetOccupation("dev").SetResidence("13").SetAccountId("u1").Build();
@@ -71,7 +71,7 @@ namespace Tests.Tracking
         }
 
         [Fact]
-        public void Job22_CustomEventLogsKeyAndParameters()
+        public void CustomEventLogsKeyAndParameters()
         {
             var parameters = new List<CustomParameter> { new CustomParameter("k1", "v1"), new CustomParameter("k2", "v2") };
             Assert.Equal(new[] { "CustomEvent_eventKey: e1", "CustomEvent_params: [{\"k1\": \"v1\"},{\"k2\": \"v2\"}]",
@@ -80,7 +80,7 @@ namespace Tests.Tracking
         }
 
         [Fact]
-        public void Job23_OptOutUrlRequestIsLogged()
+        public void OptOutUrlRequestIsLogged()
         {
             string url = null;
             Assert.Equal(new[] { "GetOptOutUrl" }, Log(() => T.GetOptOutUrl(u => url = u)));
